@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lorrolor.Controls.Data;
 using Lorrolor.Print;
 using Lorrolor.Print.Core;
@@ -10,11 +11,22 @@ namespace Lorrolor.Components.AccountBalance
 
         private sealed partial class PrintRowWriter
         {
+            public bool iscompose;
+            public AccountBalanceMainTreeGridViewModel fz;
+            public int level;
+            public int columnIndex;
+            public List<PrintDataGrid> datas;
+            public int row;
+            public List<PrintRowDefination> rowDefination;
+            public object print;
+            public bool isHaveQuantityColumn, isHaveOriColumn, isHaveYearBalanceColumn, isHavePeriodBeginBalanceColumn, isHavePeriodEndBalanceColumn,
+                isHaveAccPeriodDebiBalanceColumn, isHaveAccYearDebiBalanceColumn, isHaveAccBalanceColumn;
+
             public void AddRow(AccountBalanceTreeGridViewModel p)
             {
                 if (iscompose && p.Children.Count == 0)
                     return;
-                if (fz.R7WGTMAgNZ.Contains(p.Accountelement_Code))
+                if (fz.ParentIdLists.Contains(p.Accountelement_Code))
                     return;
                 if (p.Level_No > level)
                     return;

@@ -183,7 +183,7 @@ namespace Lorrolor.Components.AccountBalance
                         }
                         else
                         {
-                            Resolver.Default.Resolve<IMessageBox>().Show("提示", "数据加载不成功!", Lorrolor.Utils.MessageBoxButton.OK, Lorrolor.Utils.MessageBoxImage.Warning, Lorrolor.Utils.MessageBoxResult.OK);
+                            Resolver.Default.Resolve<IMessageBox>().Show("数据加载不成功!", "提示", Lorrolor.Utils.MessageBoxButton.OK, Lorrolor.Utils.MessageBoxImage.Warning, Lorrolor.Utils.MessageBoxResult.OK);
                             return;
                         }
                     }

@@ -106,7 +106,7 @@ namespace Lorrolor.Components.AccountBalance
             var colorNumber = 0;
             for (var c = 3; c <= 28; c++)
             {
-                Table.Columns[c].Visibility = Visibility.Collapsed;
+                treelist.Columns[c].Visibility = Visibility.Collapsed;
             }
 
             var _isEndingBalanceZeroSelected = false;   //期末余额列有选中
@@ -131,7 +131,7 @@ namespace Lorrolor.Components.AccountBalance
                     foreach (var value in item.Value.Split('|'))
                     {
                         Int32.TryParse(value, out colorNumber);
-                        Table.Columns[colorNumber].Visibility = Visibility.Visible;
+                        treelist.Columns[colorNumber].Visibility = Visibility.Visible;
                     }
                 }
             }
@@ -139,22 +139,22 @@ namespace Lorrolor.Components.AccountBalance
             //期末余额列没有选中
             if(!_isEndingBalanceZeroSelected)
             {
-                var result = DisplayItemsSource.FirstOrDefault(n => n.Value.Equals(Resource.AccountBalanceFaTreeGridColumn_EndingBalanceColumn));
+                var result = DisplayItemsSource.FirstOrDefault(n => n.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_EndingBalanceColumn));
                 foreach (var item in result.Value.Split('|'))
                 {
                     Int32.TryParse(item, out colorNumber);
-                    Table.Columns[colorNumber].Visibility = Visibility.Collapsed;
+                    treelist.Columns[colorNumber].Visibility = Visibility.Collapsed;
                 }
             }
 
             //期初余额列没有选中
             if (!_isOpenAmountZeroSelected)
             {
-                var result = DisplayItemsSource.FirstOrDefault(n => n.Value.Equals(Resource.AccountBalanceFaTreeGridColumn_OpenAmountColumn));
+                var result = DisplayItemsSource.FirstOrDefault(n => n.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_OpenAmountColumn));
                 foreach (var item in result.Value.Split('|'))
                 {
                     Int32.TryParse(item, out colorNumber);
-                    Table.Columns[colorNumber].Visibility = Visibility.Collapsed;
+                    treelist.Columns[colorNumber].Visibility = Visibility.Collapsed;
                 }
             }
 
@@ -166,10 +166,10 @@ namespace Lorrolor.Components.AccountBalance
         /// </summary>
         private void SetRowVisibility()
         {
-            TreeGridItems.Clear();
+            ParentIdLists.Clear();
 
-            AccountBalanceHelper.SetFaTreeGridRowVisible(DisplayCheckedItems.ToList(), OriginalTreeGridItems, ref TreeGridItems);
-            _treeGridViewModel.Refresh(TreeGridRefreshMode.All);
+            AccountBalanceHelper.SetFaTreeGridRowVisible(DisplayCheckedItems.ToList(), OriginalTreeGridItems, ref ParentIdLists);
+            treeGridViewModelCompose.Refresh(TreeGridRefreshMode.All);
         }
 
         /// <summary>
@@ -189,16 +189,13 @@ namespace Lorrolor.Components.AccountBalance
         /// </summary>
         private void SetQuantityZero()
         {
-            OriginalTreeGridItems.Where(n => n.CurrencyTypeID.Equals(Resource.AccountBalanceFaAccountSummaryColumnValue)).ForEach
+            OriginalTreeGridItems.Where(n => n.Children.Count > 0).ForEach
             (
                 n =>
                 {
-                    var acc = n.ToLowerLevel(IsCompose);
-                    if (acc == null)
-                        return;
-                    acc.StartingQuantity = acc.DebitAccumulateQuantity = acc.CreditAccumulateQuantity = acc.Debit_CurrentQuantity =
-                    acc.Credit_CurrentQuantity = acc.End_YearQuantity = acc.EndingQuantity =
-                    acc.StartingReportQty = acc.DebitQuantityTotal = acc.CreditQuantityTotal = acc.YearEndQty = acc.EndingReportQty = 0M;
+                    n.Year_Begin_Quantity = n.Period_Begin_Quantity = n.Cur_Period_Debit_Quantity = n.Cur_Period_Credit_Quantity =
+                    n.Acc_Year_Debit_Quantity = n.Acc_Year_Credit_Quantity = n.Acc_Debit_Quantity = n.Acc_Credit_Quantity =
+                    n.Period_End_Quantity = 0M;
                 }
             );
         }
@@ -208,30 +205,9 @@ namespace Lorrolor.Components.AccountBalance
         /// </summary>
         private void SetQuantitySum()
         {
-            OriginalTreeGridItems.Where(n => n.CurrencyTypeID.Equals(Resource.AccountBalanceFaAccountSummaryColumnValue))
-            .OrderByDescending(n => n.Level)
-            .ForEach
-            (
-                n =>
-                {
-                    var lowLevel = n.ToLowerLevel(IsCompose);
-                    if (lowLevel == null)
-                        return;
-                    n.StartingQuantity = lowLevel.StartingQuantity;
-                    n.DebitAccumulateQuantity = lowLevel.DebitAccumulateQuantity;
-                    n.CreditAccumulateQuantity = lowLevel.CreditAccumulateQuantity;
-                    n.Debit_CurrentQuantity = lowLevel.Debit_CurrentQuantity;
-                    n.Credit_CurrentQuantity = lowLevel.Credit_CurrentQuantity;
-                    n.End_YearQuantity = lowLevel.End_YearQuantity;
-                    n.EndingQuantity = lowLevel.EndingQuantity;
-
-                    n.StartingReportQty = lowLevel.StartingReportQty;
-                    n.DebitQuantityTotal = lowLevel.DebitQuantityTotal;
-                    n.CreditQuantityTotal = lowLevel.CreditQuantityTotal;
-                    n.YearEndQty = lowLevel.YearEndQty;
-                    n.EndingReportQty = lowLevel.EndingReportQty;
-                }
-            );
+            OriginalTreeGridItems.Where(n => n.Children.Count > 0)
+            .OrderByDescending(n => n.Level_No)
+            .ForEach(UpdateAmount);
         }
 
         /// <summary>
@@ -263,9 +239,9 @@ namespace Lorrolor.Components.AccountBalance
                         _columnRowVisibilityTemp = checkedList.ToList();
                         return;
                     }
-                    TreeGridItems.Clear();
-                    AccountBalanceHelper.SetFaTreeGridRowVisible(checkedList, OriginalTreeGridItems, ref TreeGridItems);
-                    _treeGridViewModel.Refresh(TreeGridRefreshMode.All);
+                    ParentIdLists.Clear();
+                    AccountBalanceHelper.SetFaTreeGridRowVisible(checkedList, OriginalTreeGridItems, ref ParentIdLists);
+                    treeGridViewModelCompose.Refresh(TreeGridRefreshMode.All);
                     SetAccountNumber();
                 }
                 else if (changedItem.Value.Equals(AccountBalanceFaTreeGridColumnEnum.DisplayQuantity.ToString()))
@@ -282,7 +258,7 @@ namespace Lorrolor.Components.AccountBalance
                     foreach (var value in changedItem.Value.Split('|'))
                     {
                         Int32.TryParse(value, out columnNumber);
-                        Table.Columns[columnNumber].Visibility = Visibility.Collapsed;
+                        treelist.Columns[columnNumber].Visibility = Visibility.Collapsed;
                     }
                 }
             }
@@ -298,9 +274,9 @@ namespace Lorrolor.Components.AccountBalance
                         _columnRowVisibilityTemp = checkedList.ToList();
                         return;
                     }
-                    TreeGridItems.Clear();
-                    AccountBalanceHelper.SetFaTreeGridRowVisible(checkedList, OriginalTreeGridItems, ref TreeGridItems);
-                    _treeGridViewModel.Refresh(TreeGridRefreshMode.All);
+                    ParentIdLists.Clear();
+                    AccountBalanceHelper.SetFaTreeGridRowVisible(checkedList, OriginalTreeGridItems, ref ParentIdLists);
+                    treeGridViewModelCompose.Refresh(TreeGridRefreshMode.All);
                     SetAccountNumber();
                 }
                 else if (changedItem.Value.Equals(AccountBalanceFaTreeGridColumnEnum.DisplayQuantity.ToString()))
@@ -349,7 +325,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             continue;
                         }
-                        Table.Columns[columnNumber].Visibility = Visibility.Visible;
+                        treelist.Columns[columnNumber].Visibility = Visibility.Visible;
                     }
                 }
             }
@@ -365,7 +341,7 @@ namespace Lorrolor.Components.AccountBalance
         /// </summary>
         private void ExpandAllByLevel()
         {
-            var isCompose = _treeGridViewModel != null ? _treeGridViewModel.IsCompose : IsCompose;
+            var isCompose = treeGridViewModelCompose != null ? treeGridViewModelCompose.IsCompose : IsCompose;
             //非动态编制
             if (!isCompose)
             {
@@ -387,11 +363,11 @@ namespace Lorrolor.Components.AccountBalance
             int.TryParse(AccountLevelSelectedItem.Value, out var helpcExpandLevel);
             if (helpcExpandLevel > 0)
             {
-                _treeGridViewModel.ExpandAllByLevel(helpcExpandLevel - 1);
+                treeGridViewModelCompose.ExpandAllByLevel(helpcExpandLevel - 1);
             }
             else
             {
-                _treeGridViewModel.ExpandAllByLevel(0);
+                treeGridViewModelCompose.ExpandAllByLevel(0);
             }
         }
         #endregion
@@ -402,18 +378,18 @@ namespace Lorrolor.Components.AccountBalance
         private void OnQueryConditionCommand()
         {
             AccountBalanceQueryConditionViewModel _accountBalanceQueryConditionViewModel = null;
-            ComposeFullInfo composeInfo = CurrentComposeFullInfo;
-            AccountBook[] accountBooks = CurrentAccountBooks;
+            ComposeFullInfo composeInfo = this.composeInfo;
+            AccountBook[] accountBooks = this.accountBooks;
             //普通账簿
             if (!IsCompose)
             {
-                if (RenduBookId == -1)
+                if (AccountId == -1)
                 {
                     Resolver.Default.Resolve<IMessageBox>().Show(Resource.AccountBalanceFaBooksNotEmpty, Resource.AccountBalanceMonthAccountSummary, Lorrolor.Utils.MessageBoxButton.OK, Lorrolor.Utils.MessageBoxImage.Warning, Lorrolor.Utils.MessageBoxResult.OK);
                     return;
                 }
                 _accountBalanceQueryConditionViewModel = GetQueryViewModel();
-                _accountBalanceQueryConditionViewModel.BookId = RenduBookId;
+                _accountBalanceQueryConditionViewModel.BookId = AccountId;
             }
             else
             {
@@ -428,15 +404,15 @@ namespace Lorrolor.Components.AccountBalance
                 _accountBalanceQueryConditionViewModel.AccountBooks = accountBooks;
             }
 
-            if (!_accountBalanceQueryConditionViewModel.LoadData(_accountBalanceQueryConditionModel))
+            if (!_accountBalanceQueryConditionViewModel.LoadData(service))
                 return;
 
             #region 查询期间赋值
-            if (AccountBalanceComboBoxParam.ContainsKey("AccountCondition"))
+            if (accountBalanceDictionary.ContainsKey("AccountCondition"))
             {
-                if (AccountBalanceComboBoxParam.TryGetValue("AccountCondition", out var accountCondition) && accountCondition.ToString().Equals(Resource.AccountBalanceFaAccountLevelSecondLevelValue))
+                if (accountBalanceDictionary.TryGetValue("AccountCondition", out var accountCondition) && accountCondition.ToString().Equals(Resource.AccountBalanceFaAccountLevelSecondLevelValue))
                 {
-                    if (AccountBalanceComboBoxParam.TryGetValue("BeginTime", out var endTimeTemp))
+                    if (accountBalanceDictionary.TryGetValue("BeginTime", out var endTimeTemp))
                     {
                         DateTime endTime = DateTime.ParseExact(endTimeTemp.ToString(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         var item = _accountBalanceQueryConditionViewModel.AccountRangeBeginYearList.FirstOrDefault(x => Int32.Parse(x.Value) == endTime.Year);
@@ -447,7 +423,7 @@ namespace Lorrolor.Components.AccountBalance
                             _accountBalanceQueryConditionViewModel.AccountRangeBeginMonth = item;
                     }
 
-                    if (AccountBalanceComboBoxParam.TryGetValue("EndTime", out var endTimeTemp1))
+                    if (accountBalanceDictionary.TryGetValue("EndTime", out var endTimeTemp1))
                     {
                         DateTime endTime = DateTime.ParseExact(endTimeTemp1.ToString(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         var item = _accountBalanceQueryConditionViewModel.AccountRangeEndYearList.FirstOrDefault(x => Int32.Parse(x.Value) == endTime.Year);
@@ -462,19 +438,19 @@ namespace Lorrolor.Components.AccountBalance
             #endregion
 
 
-            _queryConditionDialog = Resolver.Default.Resolve<IDialogManager>().CreateOrOpenDialog($@"{GetType().FullName}");
+            mainModelIDialog = Resolver.Default.Resolve<IDialogManager>().CreateOrOpenDialog($@"{GetType().FullName}");
 
             //订阅事件
             _accountBalanceQueryConditionViewModel.Applied -= _accountBalanceQueryConditionViewModel_Applied;
             _accountBalanceQueryConditionViewModel.Canceled -= _accountBalanceQueryConditionViewModel_Canceled;
             _accountBalanceQueryConditionViewModel.Applied += _accountBalanceQueryConditionViewModel_Applied;
             _accountBalanceQueryConditionViewModel.Canceled += _accountBalanceQueryConditionViewModel_Canceled;
-            _queryConditionDialog.DataContext = _accountBalanceQueryConditionViewModel;
-            _queryConditionDialog.Width = 365;
-            _queryConditionDialog.Height = 235;
-            _queryConditionDialog.ResizeMode = Lorrolor.Core.ResizeMode.CanMinimize;
-            _queryConditionDialog.Title = Resource.AccountBalanceMonthAccountSummary;
-            _queryConditionDialog.ShowDialog();
+            mainModelIDialog.DataContext = _accountBalanceQueryConditionViewModel;
+            mainModelIDialog.Width = 365;
+            mainModelIDialog.Height = 235;
+            mainModelIDialog.ResizeMode = Lorrolor.Core.ResizeMode.CanMinimize;
+            mainModelIDialog.Title = Resource.AccountBalanceMonthAccountSummary;
+            mainModelIDialog.ShowDialog();
         }
 
         #region 打印、导出EXCEL
@@ -485,10 +461,10 @@ namespace Lorrolor.Components.AccountBalance
         {
             if (this.IsBusy)
                 return;
-            if (AccountBalanceComboBoxParam == null || AccountBalanceComboBoxParam.Count == 0) return;
+            if (accountBalanceDictionary == null || accountBalanceDictionary.Count == 0) return;
 
-            string beginTime = AccountBalanceComboBoxParam["BeginTime"].ToString();
-            string endTime = AccountBalanceComboBoxParam["EndTime"].ToString();
+            string beginTime = accountBalanceDictionary["start_date"].ToString();
+            string endTime = accountBalanceDictionary["end_date"].ToString();
             string rangeDate = string.Empty;
             if (beginTime.Equals(endTime))
             {
@@ -502,7 +478,7 @@ namespace Lorrolor.Components.AccountBalance
             if (!IsCompose)
                 fileName = string.Format("{0}({1})-{2}", Resource.AccountBalanceMonthAccountSummary, rangeDate, (AccountSelectedItem == null ? "" : AccountSelectedItem.Text));
             else
-                fileName = string.Format("{0}({1})-{2}", Resource.AccountBalanceMonthAccountSummary, rangeDate, (CurrentComposeFullInfo == null ? "" : CurrentComposeFullInfo.compose_name));
+                fileName = string.Format("{0}({1})-{2}", Resource.AccountBalanceMonthAccountSummary, rangeDate, (this.composeInfo == null ? "" : this.composeInfo.compose_name));
             System.Threading.Tasks.Task.Factory.StartNew(() => SaveExcel(fileName));
         }
 

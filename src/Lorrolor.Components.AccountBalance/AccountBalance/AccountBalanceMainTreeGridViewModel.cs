@@ -100,6 +100,26 @@ namespace Lorrolor.Components.AccountBalance
 
         private bool isCompose;
 
+        /// <summary>
+        /// 最近一次查询的科目余额行
+        /// </summary>
+        private List<AccountBalanceTreeGridViewModel> OriginalTreeGridItems;
+
+        /// <summary>
+        /// 正在重建科目级次列表
+        /// </summary>
+        private bool IsLoad;
+
+        /// <summary>
+        /// 上一次勾选的显示项
+        /// </summary>
+        private List<SelectItem> _columnRowVisibilityTemp = new List<SelectItem>();
+
+        /// <summary>
+        /// 资金列标题
+        /// </summary>
+        private const string FundName = "资金";
+
         #endregion
 
         #region 构造函数
@@ -425,9 +445,7 @@ namespace Lorrolor.Components.AccountBalance
             if (isCompose != IsCompose)
             {
                 base.ShowBusy(string.Empty);
-                Task.Factory.StartNew(() =>
-                {
-                });
+                Task.Factory.StartNew(ResetProperty);
                 IsCompose = isCompose;
             }
         }
@@ -454,22 +472,11 @@ namespace Lorrolor.Components.AccountBalance
         {
             Task.Factory.StartNew(() =>
             {
-                AccountBalanceTreeGridViewModel treeConvert = null;
                 try
                 {
                     base.ShowBusy(string.Empty);
                     this.ParentIdLists.Clear();
-                    ((AccountBalanceService)service).SetIsCompose(UserIdentity.Current.UserId.ToString(),
-                            0);
-                    treeConvert = ((AccountBalanceService)service).QueryTreeList(0,
-                        this.mainModel);
-                    if (this.mainModel.OnlyShowMX == 0)
-                    {
-                        treeConvert.Children.Remove(treeConvert.Children.FirstOrDefault(x =>
-                            x.Accountelement_Code == "0"));
-                    }
-                    this.SetTreeListDataSource(new AccountBalanceTreeGridViewModel[]
-                   {     treeConvert   });
+                    this.GetAccountBalanceList();
                     if (treelist.Rows != null && treelist.Rows.Count > 0 && treelist.Rows.Last().ChildContext != null)
                     {
                         List<IRow> iRowlst = ReportHelper.ToList<IRow>(treelist.Rows);
@@ -480,13 +487,6 @@ namespace Lorrolor.Components.AccountBalance
                             iCellCollection.BorderThickness = new Thickness(0, 1, 1, 1);
                         }
                     }
-                    #region 赋值
-                    this.BeginSetDataSource();
-                    this.SetDataSource(treeConvert, accountBalanceList =>
-                    {
-                    });
-                    this.InitDisplayColumns();
-                    #endregion
                 }
                 catch { }
                 finally
@@ -612,6 +612,7 @@ namespace Lorrolor.Components.AccountBalance
                 {
                     diction.Add(Lorrolor.CommonKeyWords.FA_SEARCCODITON_TEXT_ACCOUNTNAME, model.Parent.Accountelement_Name);
                 }
+                diction.Add("InBeginDate", accountBalanceDictionary["start_date"]);
                 diction.Add(Lorrolor.CommonKeyWords.FA_SEARCCODITON_TEXT_DATERENGE, dateRange == null ? string.Empty : dateRange.ToString());
                 diction.Add(Lorrolor.CommonKeyWords.FA_SEARCCODITON_TEXT_ACCOUNTTEXT, accountText == null ? string.Empty : accountText.ToString());
                 diction.Add(Lorrolor.CommonKeyWords.FA_QUERY_CONDITION_ISCOMPOSE, isLeaf);
@@ -620,7 +621,7 @@ namespace Lorrolor.Components.AccountBalance
                 AccountBalanceDetailViewModel test = null;
                 if (isCompose && model.Children.Count != 0)
                 {
-                    var accountCodes = model.Children.Where(x => x.Children.Count == 0).Select(x => x.Accountelement_Code)
+                    var accountCodes = model.Children.Where(x => x.Children.Count == 0).Select(x => x.Book_Id)
                         .ToArray();
 
                     test = new AccountBalanceDetailViewModel(diction, this.composeInfo, this.accountBooks, accountCodes);
@@ -661,7 +662,7 @@ namespace Lorrolor.Components.AccountBalance
             {
                 string columnIds = string.Join(
                     CommonKeyWords.APPLICATION_CONSTANTS_COMMA,
-                    DisplayCheckedItems.Select(x => x.Value).ToArray());
+                    DisplayCheckedItems.Select(x => x.Data).ToArray());
                 UserIdentity.Current.UserPreference.GetSection(CommonKeyWords.FA_ACCOUNTBALANCE_QUERY_COLUMNS)
                       .SetValue(CommonKeyWords.FA_ACCOUNTBALANCE_QUERY_COLUMNS, columnIds);
             }

@@ -20,6 +20,13 @@ using System.Windows;
 namespace Lorrolor.Components.AccountBalance {
     public partial class AccountBalanceMainTreeGridViewModel : BizLogic {
 
+        /// <summary>
+        /// 打印科目余额表
+        /// </summary>
+        private void SetPrint() {
+            ExportExcel();
+        }
+
         private void ExportExcel() {
             try {
                 // 判断机器上是否安装打印机
@@ -49,7 +56,7 @@ namespace Lorrolor.Components.AccountBalance {
                 rowDefination.Add(new PrintRowDefination(1, 70));
                 rowDefination.Add(new PrintRowDefination(2, 70));
 
-                bool iscompose = g8BGergua7 != null ? g8BGergua7.IsCompose : this.IsCompose;
+                bool iscompose = treeGridViewModelCompose != null ? treeGridViewModelCompose.IsCompose : this.IsCompose;
 
                 List<SelectItem> exportSelectItems = ReportHelper.ToList<SelectItem>(DisplayCheckedItems).
                     Where(s => s.IsEnabled && s.IsChecked).ToList();
@@ -58,17 +65,14 @@ namespace Lorrolor.Components.AccountBalance {
                     isHavePeriodEndBalanceColumn = false, isHaveYearBalanceColumn = false,
                     isHaveAccPeriodDebiBalanceColumn = false, isHaveAccYearDebiBalanceColumn = false,
                     isHaveAccBalanceColumn = false;
-                isHaveQuantityColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasQuantity.ToString());
-                isHaveOriColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasOri.ToString());
-                isHaveYearBalanceColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_YearBeginBalance.ToString() ||
-                    c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_YearEndBalance.ToString() ||
-                    c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_YearDebiBalance.ToString() ||
-                    c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_YearCreBalance.ToString());
-                isHavePeriodBeginBalanceColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasPeriodBeginBalance.ToString());
-                isHavePeriodEndBalanceColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasPeriodEndBalance.ToString());
-                isHaveAccPeriodDebiBalanceColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasAccPeriodDebitBalance.ToString());
-                isHaveAccYearDebiBalanceColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasAccYearDebitBalance.ToString());
-                isHaveAccBalanceColumn = exportSelectItems.Exists(c => c.Value == AccountBalanceColumnFlag.AccountBalanceColumnFlag_HasAccBalance.ToString());
+                isHaveQuantityColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.QuantityColumn.ToString()));
+                isHaveOriColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.OriColumn.ToString()));
+                isHaveYearBalanceColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.YearBalanceColumn.ToString()));
+                isHavePeriodBeginBalanceColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.PeriodBeginBalanceColumn.ToString()));
+                isHavePeriodEndBalanceColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.PeriodEndBalanceColumn.ToString()));
+                isHaveAccPeriodDebiBalanceColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.AccPeriodDebiBalanceColumn.ToString()));
+                isHaveAccYearDebiBalanceColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.AccYearDebiBalanceColumn.ToString()));
+                isHaveAccBalanceColumn = exportSelectItems.Exists(c => c.Data.Equals(AccountBalanceFaTreeGridColumnEnum.AccBalanceColumn.ToString()));
                 int rowSpanNum = 2;
                 if(!isHaveYearBalanceColumn && !isHavePeriodBeginBalanceColumn && !isHavePeriodEndBalanceColumn && !isHaveAccPeriodDebiBalanceColumn && !isHaveAccYearDebiBalanceColumn && !isHaveAccBalanceColumn)
                     rowSpanNum = 1;
@@ -336,179 +340,14 @@ namespace Lorrolor.Components.AccountBalance {
                 row = 3;
                 List<PrintDataGrid> dataGrids = new List<PrintDataGrid>();
                 int.TryParse(AccountLevelSelectedItem.Value, out int level);
-                this.wNWSzUt2YR.ForEach(p =>
-                {
-                    columnIndex = 0;
-                    dataGrids.Add(new PrintDataGrid() {
-                        Row = row,Column = columnIndex++,
-                        Content = "'" + p.SubCode,Background = defaultBackColor
-                    });
-
-                    StringBuilder stringBuilder = new StringBuilder();
-                    stringBuilder.Append(new string(' ', 4 * (p.AccountYearBalanceVM.Level - level)));
-                    stringBuilder.Append(p.AccountName);
-                    dataGrids.Add(new PrintDataGrid() {
-                        Row = row,Column = columnIndex++,
-                        Content = stringBuilder.ToString(),Background = defaultBackColor
-                    });
-                    // 核算项三行表示是否显示
-                    PrintDataGrid dataGrid = new PrintDataGrid() {
-                        Row = row,RowSpan = 3,
-                        ColumnSpan = quantityAndOriColumn + 3,
-                        Column = columnIndex + 1,
-                        Content = p.AssInfo,
-                        RowAutoSetHeight = true,
-                        IsNewLine = true,
-                        Background = defaultBackColor
-                    };
-                    if(iscompose) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, RowSpan = 3, Column = columnIndex++,
-                            Content = p.Currency,
-                            Background = defaultBackColor
-                        });
-                    }
-                    if(isHaveYearBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.AccountYearBalanceVM.BeginDebitBalanceStr
-                        });
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.AccountYearBalanceVM.BeginCreditBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccountYearBalanceVM.BeginQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccountYearBalanceVM.BeginCurrencyStr
-                            });
-                        }
-                    }
-                    if(isHavePeriodBeginBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.BeginDebitBalanceStr
-                        });
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.BeginCreditBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.BeginQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.BeginCurrencyStr
-                            });
-                        }
-                    }
-                    if(isHaveAccPeriodDebiBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.OccurrenceDebitBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.OccurrenceQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.OccurrenceCurrencyStr
-                            });
-                        }
-                    }
-                    if(isHaveAccPeriodDebiBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.AccumulativeDebitBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccumulativeQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccumulativeCurrencyStr
-                            });
-                        }
-                    }
-                    if(isHaveAccYearDebiBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.AccumulativeYearDebitBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccumulativeYearQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccumulativeYearCurrencyStr
-                            });
-                        }
-                    }
-                    if(isHaveAccBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.AccDebitBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.AccCurrencyStr
-                            });
-                        }
-                    }
-                    if(isHavePeriodEndBalanceColumn) {
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.EndDebitBalanceStr
-                        });
-                        dataGrids.Add(new PrintDataGrid() {
-                            Row = row, Column = columnIndex++,
-                            Content = p.EndCreditBalanceStr
-                        });
-                        if(isHaveQuantityColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.EndQuantityStr
-                            });
-                        }
-                        if(isHaveOriColumn) {
-                            dataGrids.Add(new PrintDataGrid() {
-                                Row = row, Column = columnIndex++,
-                                Content = p.EndCurrencyStr
-                            });
-                        }
-                    }
-                    dataGrids.Add(dataGrid);
-                    row += rowSpanNum;
-                });
+                var writer = new PrintRowWriter {
+                    iscompose = iscompose, fz = this, level = level, columnIndex = columnIndex, datas = dataGrids, row = row, rowDefination = rowDefination,
+                    isHaveQuantityColumn = isHaveQuantityColumn, isHaveOriColumn = isHaveOriColumn, isHaveYearBalanceColumn = isHaveYearBalanceColumn,
+                    isHavePeriodBeginBalanceColumn = isHavePeriodBeginBalanceColumn, isHavePeriodEndBalanceColumn = isHavePeriodEndBalanceColumn,
+                    isHaveAccPeriodDebiBalanceColumn = isHaveAccPeriodDebiBalanceColumn, isHaveAccYearDebiBalanceColumn = isHaveAccYearDebiBalanceColumn,
+                    isHaveAccBalanceColumn = isHaveAccBalanceColumn
+                };
+                this.OriginalTreeGridItems.ForEach(writer.AddRow);
                 if(dataGrids.Count == 0) {
                     this.ShowToast("没有数据需要导出！", ToastMode.Error, 2000);
                     return;

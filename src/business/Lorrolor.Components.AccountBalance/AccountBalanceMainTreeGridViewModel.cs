@@ -15,6 +15,16 @@ namespace Lorrolor.Components.AccountBalance
 {
 	public partial class AccountBalanceMainTreeGridViewModel : BizLogic
 	{
+		private void QueryComposeData(ComposeFullInfo composeInfo, AccountBook[] accountBooks)
+		{
+			new ComposeSearchClosure { composeInfo = composeInfo, accountBooks = accountBooks, owner = this }.Search();
+		}
+
+		private void SaveExcel(string fileName)
+		{
+			new ae { fileName = fileName, fi = this }.ExportFile();
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsNotExcludedOption(SelectItem obj)
 		{
@@ -92,13 +102,13 @@ namespace Lorrolor.Components.AccountBalance
 			{
 				try
 				{
-					owner.BbQSwdFDXU[IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2406)] = (object)((ComposeInfo)composeInfo).compose_code;
-					owner.BbQSwdFDXU[IlJLjOhxgp9hKiDMU3.iAGT7PZUW(1506)] = (object)string.Join(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(226), Enumerable.ToArray<string>(Enumerable.Select<AccountBook, string>((IEnumerable<AccountBook>)accountBooks, bookIdSelector ?? (bookIdSelector = new Func<AccountBook, string>(GetBookId)))));
-					if (owner.BbQSwdFDXU.ContainsKey(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3906)))
+					owner.accountBalanceDictionary[IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2406)] = (object)((ComposeInfo)composeInfo).compose_code;
+					owner.accountBalanceDictionary[IlJLjOhxgp9hKiDMU3.iAGT7PZUW(1506)] = (object)string.Join(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(226), Enumerable.ToArray<string>(Enumerable.Select<AccountBook, string>((IEnumerable<AccountBook>)accountBooks, bookIdSelector ?? (bookIdSelector = new Func<AccountBook, string>(GetBookId)))));
+					if (owner.accountBalanceDictionary.ContainsKey(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3906)))
 					{
-						owner.BbQSwdFDXU.Remove(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3906));
+						owner.accountBalanceDictionary.Remove(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3906));
 					}
-					owner.wNWSzUt2YR = owner.hFCGv4Bgis.Search_Account_BalanceForCompose(owner.BbQSwdFDXU, composeInfo, accountBooks);
+					owner.OriginalTreeGridItems = owner.service.Search_Account_BalanceForCompose(owner.accountBalanceDictionary, composeInfo, accountBooks);
 					Resolver.Default.Resolve<IDispatcher>().BeginInvoke((Delegate)new Action(RefreshGrid), new object[0]);
 				}
 				catch (Exception ex)
@@ -122,10 +132,10 @@ namespace Lorrolor.Components.AccountBalance
 			private void RefreshGrid()
 			{
 				owner.SetDisplayQuantity();
-				((TreeGridViewModel)owner.g8BGergua7).Clear();
-				owner.g8BGergua7.IsCompose = owner.IsCompose;
-				Lorrolor.Controls.Data.TreeGridViewModelCompose treeGrid = owner.g8BGergua7;
-				List<AccountBalanceTreeGridViewModel> rows = owner.wNWSzUt2YR;
+				((TreeGridViewModel)owner.treeGridViewModelCompose).Clear();
+				owner.treeGridViewModelCompose.IsCompose = owner.IsCompose;
+				Lorrolor.Controls.Data.TreeGridViewModelCompose treeGrid = owner.treeGridViewModelCompose;
+				List<AccountBalanceTreeGridViewModel> rows = owner.OriginalTreeGridItems;
 				Func<AccountBalanceTreeGridViewModel, bool> predicate;
 				if ((predicate = leafFilter) == null)
 				{
@@ -227,6 +237,12 @@ namespace Lorrolor.Components.AccountBalance
 			public void ExportFile()
 			{
 				ExportHelper.ExportSingleExcelInvoke(fileName, new Func<string, string, bool>(fk));
+			}
+
+			private bool fk(string path, string name)
+			{
+				fi.ExportExcel(System.IO.Path.Combine(path, name));
+				return true;
 			}
 		}
 	}

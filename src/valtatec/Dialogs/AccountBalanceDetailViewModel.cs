@@ -388,12 +388,12 @@ namespace Lorrolor.Components.AccountBalance
                 colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
                 transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
             }
-            else if ((arg2 as List<SelectItem>).Count == 1 && (arg2 as List<SelectItem>)[0].Text.Equals("外币"))
+            else if ((arg2 as List<SelectItem>).Count == 1 && (arg2 as List<SelectItem>)[0].Data.Equals(AccountBalanceDetailColumnEnum.QuantityColumn.ToString()))
             {
                 colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
                 transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
             }
-            else if ((arg2 as List<SelectItem>).Count == 1 && (arg2 as List<SelectItem>)[0].Text.Equals("原币"))
+            else if ((arg2 as List<SelectItem>).Count == 1 && (arg2 as List<SelectItem>)[0].Data.Equals(AccountBalanceDetailColumnEnum.OriColumn.ToString()))
             {
                 transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
                 colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);

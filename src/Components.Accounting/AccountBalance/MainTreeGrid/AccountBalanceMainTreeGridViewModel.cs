@@ -75,12 +75,14 @@ namespace Lorrolor.Components.AccountBalance
             CellStyle rightStyle = Lorrolor.Office.Excel.Style.Factory.GetCellStyleRight(color, new Dictionary<string, string> { { "fontbold", "true" } });
             CellStyle centerStyle = Lorrolor.Office.Excel.Style.Factory.GetCellStyleCenter(color, new Dictionary<string, string> { { "fontbold", "true" } });
 
-            var columns = dgResult.Columns.ToList().FindAll(p => p.Visibility == Visibility.Visible);
+            var columns = treelist.Columns.ToList().FindAll(p => p.Visibility == Visibility.Visible);
             columns.ForEach(obj =>
             {
                 Tuple<System.Data.DataColumn, Lorrolor.Office.Excel.Horizontal> Tuple1;
                 if (ColumnInfos.TryGetValue(obj.SortMemberPath, out Tuple1))
                 {
+                    //标题、表头与数据同列写入，列类型放宽为 object
+                    Tuple1.Item1.DataType = typeof(object);
                     dtv.Columns.Add(Tuple1.Item1);
                     DataStyle style = new DataStyle
                     {
@@ -96,17 +98,17 @@ namespace Lorrolor.Components.AccountBalance
                     _datastyles.Add(style);
                 }
             });
-            TreeItems.ForEach(
+            OriginalTreeGridItems.ForEach(
                 u =>
                 {
-                    if (SubjectStored && u.Children.Count == 0 && !string.IsNullOrEmpty(u.Accountelement_Code))
+                    if (IsCompose && u.Children.Count == 0 && !string.IsNullOrEmpty(u.Accountelement_Code))
                         return;
-                    if (ExportColumns.Contains(u.Accountelement_Code))
+                    if (ParentIdLists.Contains(u.Accountelement_Code))
                         return;
                     DataRow row = dtv.NewRow();
                     row[LorrolorLanguage.Base_SubjectCode] = u.Accountelement_Code;
                     row[LorrolorLanguage.Base_SubjectName] = u.Accountelement_Name;
-                    if (SubjectStored)
+                    if (IsCompose)
                         row[FundName] = u.FundName;
                     if (dtv.Columns.Contains(LorrolorLanguage.IsectExpenseReimburseInfo_NcDir))
                         row[LorrolorLanguage.IsectExpenseReimburseInfo_NcDir] = u.Nc_Accountelement_Dir;

@@ -162,24 +162,24 @@ namespace Lorrolor.Components.AccountBalance
 
         private void _accountBalanceQueryConditionViewModel_Canceled(object sender, EventArgs e)
         {
-            QLFGy5LpJV.Close();
+            mainModelIDialog.Close();
         }
 
         private void _accountBalanceQueryConditionViewModel_Applied(object sender, EventArgs e)
         {
-            BbQSwdFDXU = sender as Dictionary<string, object>;
+            accountBalanceDictionary = sender as Dictionary<string, object>;
 
-            SetDateRange(BbQSwdFDXU);
+            SetDateRange(accountBalanceDictionary);
 
             OnQuery();
-            QLFGy5LpJV.Close();
+            mainModelIDialog.Close();
         }
 
         private void SetDateRange(Dictionary<string, object> queryParam)
         {
-            queryParam.TryGetValue("begin_date", out object begin_date);
+            queryParam.TryGetValue("start_date", out object begin_date);
             queryParam.TryGetValue("end_date", out object end_date);
-            string strdate = "期间范围：{dataterange}";
+            string strdate = "期间范围：{dataterange}至{endDate}";
             if (begin_date != null && end_date != null)
             {
                 DateRange = strdate.Replace("{dataterange}",
@@ -199,15 +199,15 @@ namespace Lorrolor.Components.AccountBalance
 
         private void OnLocationCommand(string accountCodePos)
         {
-            if (wNWSzUt2YR == null)
+            if (OriginalTreeGridItems == null)
             {
                 return;
             }
 
-            g8BGergua7.SelectedItem = wNWSzUt2YR.FirstOrDefault(t => t.account_code == accountCodePos);
-            if (xYyGGNh22C.SelectedItem != null)
+            treeGridViewModelCompose.SelectedItem = OriginalTreeGridItems.FirstOrDefault(t => t.Accountelement_Code == accountCodePos);
+            if (treelist.SelectedItem != null)
             {
-                xYyGGNh22C.ScrollIntoView(xYyGGNh22C.SelectedItem);
+                treelist.ScrollIntoView(treelist.SelectedItem);
             }
         }
 
@@ -226,8 +226,8 @@ namespace Lorrolor.Components.AccountBalance
 
         private void InitComposeInfo()
         {
-            KALGBDbiED = Resolver.Default.Resolve<IPortfolioProvider>().GetSelectedComposeInfo(Module.Code, FloatWindowNames.FilterPanel) as ComposeFullInfo;
-            eR2GLOq1aN = KALGBDbiED.GetAccountBooks();
+            composeInfo = Resolver.Default.Resolve<IPortfolioProvider>().GetSelectedComposeInfo(Module.Code, FloatWindowNames.FilterPanel) as ComposeFullInfo;
+            accountBooks = composeInfo.GetAccountBooks();
         }
 
         private void SetAccountText(SelectItem selectItem)
@@ -238,12 +238,12 @@ namespace Lorrolor.Components.AccountBalance
             }
 
             long.TryParse(selectItem.Value, out long book_id);
-            EImSuO9vyl = book_id;
+            AccountId = book_id;
         }
 
         private void SetAccountNumber()
         {
-            long accountCount = wNWSzUt2YR.Where(u => u.account_code != "").Count();
+            long accountCount = OriginalTreeGridItems.Where(u => u.Accountelement_Code != "").Count();
             if (!IsCompose)
             {
                 var accountText = AccountSelectedItem == null ? "" : AccountSelectedItem.Text;
@@ -251,16 +251,16 @@ namespace Lorrolor.Components.AccountBalance
                     string.Format(
                     "核算账簿：{0}\t记录数：{1}",
                     accountText,
-                    accountCount - R7WGTMAgNZ.Count);
+                    accountCount - ParentIdLists.Count);
             }
             else
             {
-                var accountText = KALGBDbiED == null ? "" : KALGBDbiED.compose_name;
+                var accountText = composeInfo == null ? "" : composeInfo.compose_name;
                 AccountText =
                     string.Format(
                     "核算账簿：{0}\t记录数：{1}",
                     accountText,
-                    accountCount - R7WGTMAgNZ.Count);
+                    accountCount - ParentIdLists.Count);
             }
         }
 
@@ -269,32 +269,32 @@ namespace Lorrolor.Components.AccountBalance
         /// </summary>
         private void SetAccountLevel()
         {
-            if (wNWSzUt2YR.Count == 0)
+            if (OriginalTreeGridItems.Count == 0)
             {
                 return;
             }
 
-            RgMGV9goRR = true;
+            IsLoad = true;
             //科目级次
-            e87G2Th5O6.Clear();
-            if (g8BGergua7.MaxLevel == 0)
+            AccountLevelItemsSource.Clear();
+            if (treeGridViewModelCompose.MaxLevel == 0)
             {
-                e87G2Th5O6.Add(new SelectItem()
+                AccountLevelItemsSource.Add(new SelectItem()
                 {
                     Text = "一级科目",
                     Value = "0"
                 });
-                e87G2Th5O6.Add(new SelectItem()
+                AccountLevelItemsSource.Add(new SelectItem()
                 {
                     Text = "二级科目",
                     Value = "1"
                 });
-                e87G2Th5O6.Add(new SelectItem()
+                AccountLevelItemsSource.Add(new SelectItem()
                 {
                     Text = "三级科目",
                     Value = "2"
                 });
-                e87G2Th5O6.Add(new SelectItem()
+                AccountLevelItemsSource.Add(new SelectItem()
                 {
                     Text = "四级科目",
                     Value = "3"
@@ -302,19 +302,19 @@ namespace Lorrolor.Components.AccountBalance
             }
             else
             {
-                for (int i = 1; i <= g8BGergua7.MaxLevel + 1; i++)
+                for (int i = 1; i <= treeGridViewModelCompose.MaxLevel + 1; i++)
                 {
-                    e87G2Th5O6.Add(new SelectItem()
+                    AccountLevelItemsSource.Add(new SelectItem()
                     {
                         Text = String.Format("{0}级科目", GetNumberAccountName(i)),
                         Value = i.ToString()
                     });
                 }
             }
-            RgMGV9goRR = false;
-            if (e87G2Th5O6.Count > 0)
+            IsLoad = false;
+            if (AccountLevelItemsSource.Count > 0)
             {
-                AccountLevelSelectedItem = e87G2Th5O6[0];
+                AccountLevelSelectedItem = AccountLevelItemsSource[0];
             }
         }
 
@@ -390,9 +390,9 @@ namespace Lorrolor.Components.AccountBalance
 
         private void SetColumnDefinitionsAuto()
         {
-            for (int i = 0; i < QYQGbDXt1r.ColumnDefinitions.Count; i++)
+            for (int i = 0; i < grdButton.ColumnDefinitions.Count; i++)
             {
-                QYQGbDXt1r.ColumnDefinitions[i].Width = GridLength.Auto;
+                grdButton.ColumnDefinitions[i].Width = GridLength.Auto;
             }
         }
 
@@ -415,38 +415,38 @@ namespace Lorrolor.Components.AccountBalance
 
         private void GetAccountBalanceList()
         {
-            if (BbQSwdFDXU == null)
+            if (accountBalanceDictionary == null)
             {
                 return;
             }
 
-            if (EImSuO9vyl == -1)
+            if (AccountId == -1)
             {
                 Resolver.Default.Resolve<IMessageBox>().Show("无账簿权限，无法查询，请联系系统管理员！", "提示", Lorrolor.Utils.MessageBoxButton.OK, Lorrolor.Utils.MessageBoxImage.Warning);
                 return;
             }
 
-            if (BbQSwdFDXU.ContainsKey("book_id"))
+            if (accountBalanceDictionary.ContainsKey("book_id"))
             {
-                BbQSwdFDXU["book_id"] = EImSuO9vyl;
+                accountBalanceDictionary["book_id"] = AccountId;
             }
             else
             {
-                BbQSwdFDXU.Add("book_id", EImSuO9vyl);
+                accountBalanceDictionary.Add("book_id", AccountId);
             }
             AccountBalanceQueryParam reportPrm = new AccountBalanceQueryParam();
-            reportPrm.book_id = EImSuO9vyl;
-            reportPrm.begin_date = BbQSwdFDXU["begin_date"].ToString();
-            reportPrm.end_date = BbQSwdFDXU["end_date"].ToString();
-            reportPrm.element_code = BbQSwdFDXU["element_code"].ToString();
+            reportPrm.book_id = AccountId;
+            reportPrm.begin_date = accountBalanceDictionary["start_date"].ToString();
+            reportPrm.end_date = accountBalanceDictionary["end_date"].ToString();
+            reportPrm.element_code = accountBalanceDictionary["account_code"].ToString();
 
             Resolver.Default.Resolve<IDispatcher>().BeginInvoke(new Action(() =>
             {
-                wNWSzUt2YR = hFCGv4Bgis.Search_Account_Balance(BbQSwdFDXU);
+                OriginalTreeGridItems = service.Search_Account_Balance(accountBalanceDictionary);
                 SetDisplayQuantity();
-                g8BGergua7.Clear();
-                g8BGergua7.IsCompose = IsCompose;
-                g8BGergua7.AddRange(wNWSzUt2YR.Where(u => u.Children.Count() == 0));
+                treeGridViewModelCompose.Clear();
+                treeGridViewModelCompose.IsCompose = IsCompose;
+                treeGridViewModelCompose.AddRange(OriginalTreeGridItems.Where(u => u.Children.Count() == 0));
                 SetAccountLevel();
                 SetAccountNumber();
                 SetRowVisibility();

@@ -15,5 +15,16 @@ namespace Lorrolor.Components.AccountBalance
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// 选中的查询方式写入视图模型
+        /// </summary>
+        private void RadioButton_Checked(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is AccountBalanceQueryConditionViewModel viewModel)
+            {
+                viewModel.RadioButtonType = (string)((RadioButton)sender).Tag;
+            }
+        }
     }
 }
