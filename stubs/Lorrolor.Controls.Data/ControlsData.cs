@@ -188,6 +188,7 @@ namespace Lorrolor.Controls.Data
             get { return visibleItems; }
         }
 
+        /// <summary>The selected row; selecting a row expands its ancestors so that it shows.</summary>
         public object SelectedItem
         {
             get { return selectedItem; }
@@ -196,6 +197,14 @@ namespace Lorrolor.Controls.Data
                 if (!Equals(selectedItem, value))
                 {
                     selectedItem = value;
+                    if (value != null && nodes.TryGetValue(value, out Node node) && node.Parent != null)
+                    {
+                        for (Node parent = node.Parent; parent != null; parent = parent.Parent)
+                        {
+                            parent.IsExpanded = true;
+                        }
+                        RebuildVisibleItems();
+                    }
                     OnPropertyChanged(nameof(SelectedItem));
                 }
             }
@@ -228,7 +237,7 @@ namespace Lorrolor.Controls.Data
                 }
                 for (int i = chain.Count - 1; i >= 0; i--)
                 {
-                    var node = new Node { Item = chain[i], Depth = attachTo == null ? 0 : attachTo.Depth + 1 };
+                    var node = new Node { Item = chain[i], Parent = attachTo, Depth = attachTo == null ? 0 : attachTo.Depth + 1 };
                     (attachTo == null ? roots : attachTo.Children).Add(node);
                     nodes.Add(node.Item, node);
                     attachTo = node;
@@ -294,6 +303,8 @@ namespace Lorrolor.Controls.Data
         private sealed class Node
         {
             public object Item;
+
+            public Node Parent;
 
             public int Depth;
 

@@ -245,7 +245,7 @@ namespace Lorrolor.Components.AccountBalance
             set
             {
                 this._InAccountelementCode = value;
-                this.AccountFullName = "{code}:".Replace("{code}", value);
+                this.AccountFullName = "{code}:**".Replace("{code}", value);
                 this.OnPropertyChanged("InAccountelementCode");
             }
         }
