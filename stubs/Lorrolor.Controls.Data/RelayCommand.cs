@@ -33,29 +33,10 @@ namespace TORREBEX.WPF.Core
 
 namespace HSUCF.WPF.Core
 {
-    public class RelayCommand : ICommand
+    public class RelayCommand : TORREBEX.WPF.Core.RelayCommand
     {
-        private readonly Action execute;
-
-        public RelayCommand(Action execute)
+        public RelayCommand(Action execute) : base(execute)
         {
-            this.execute = execute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { }
-            remove { }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            execute();
         }
     }
 }
