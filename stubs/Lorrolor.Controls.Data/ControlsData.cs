@@ -49,12 +49,6 @@ namespace Lorrolor.Controls.Data
             get { return "Compose"; }
         }
 
-        /// <summary>The mode last passed by the host.</summary>
-        public string PortfolioMode { get; private set; }
-
-        /// <summary>The portfolios last selected by the host.</summary>
-        public object[] SelectedPortfolios { get; private set; }
-
         public string FileName { get; set; }
 
         public QueryMode QueryMode { get; set; } = QueryMode.View;
@@ -129,15 +123,14 @@ namespace Lorrolor.Controls.Data
         {
         }
 
+        /// <summary>Hook: the module reads the new mode; the platform itself keeps nothing.</summary>
         protected virtual void OnPortfolioModeChanged(string portfolioMode)
         {
-            PortfolioMode = portfolioMode;
         }
 
+        /// <summary>Hook: the module asks the portfolio provider for what was selected.</summary>
         protected virtual void OnSelectedPortfoliosChanged(string portfolioMode, object[] items)
         {
-            PortfolioMode = portfolioMode;
-            SelectedPortfolios = items;
         }
     }
 
