@@ -14,11 +14,16 @@ namespace AccountBalanceHost
 {
     public static class Program
     {
+        /// <summary>Opens the module on the ledger's first book, or on the compose scheme whose code is the first argument.</summary>
         [STAThread]
-        public static void Main()
+        public static void Main(string[] args)
         {
             var app = new Application();
-            var portfolios = new PortfolioProvider { SelectedAccountBooks = CacheReader.AccountBook.List(null).Take(1).ToArray() };
+            var portfolios = new PortfolioProvider
+            {
+                SelectedAccountBooks = CacheReader.AccountBook.List(null).Take(1).ToArray(),
+                SelectedComposeInfo = args.Length > 0 ? CacheReader.ComposeInfo.Get(args[0]) : null,
+            };
             Resolver.Default.Register<IDispatcher>(new WpfDispatcher());
             Resolver.Default.Register<IMessageBox>(new WpfMessageBox());
             Resolver.Default.Register<IDialogManager>(new DialogManager());
@@ -30,7 +35,13 @@ namespace AccountBalanceHost
             {
                 var logic = (BizLogic)module.DataContext;
                 logic.Open();
-                logic.SelectPortfolios("AccountBook", portfolios.SelectedAccountBooks);
+                if (portfolios.SelectedComposeInfo == null)
+                {
+                    logic.SelectPortfolios("AccountBook", portfolios.SelectedAccountBooks);
+                    return;
+                }
+                logic.ChangePortfolioMode(logic.IsComposeMode);
+                logic.SelectPortfolios(logic.IsComposeMode, new object[] { portfolios.SelectedComposeInfo });
             };
             window.Closed += delegate { module.Close(); };
             app.Run(window);

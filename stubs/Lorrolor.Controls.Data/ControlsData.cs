@@ -159,7 +159,8 @@ namespace Lorrolor.Controls.Data
     /// A tree built upwards from its leaves through GroupSelector (an item's parent, null for a root).
     /// VisibleItems holds the rows in pre-order whose ancestors are all expanded and that Filter accepts
     /// (a rejected row hides its subtree). Nodes start collapsed. Siblings keep their first-encounter order
-    /// whatever OrderStrategy and ParentNodeOrderByMode say.
+    /// whatever OrderStrategy says; with ParentNodeOrderByMode.ByName the sibling parent nodes come first, ordered by
+    /// the name their row shows (ordinal), and the leaves follow in their order.
     /// </summary>
     public class TreeGridViewModel : NotifyPropertyChangedBase
     {
@@ -279,7 +280,10 @@ namespace Lorrolor.Controls.Data
 
         private void AddVisible(List<Node> level, List<object> rows)
         {
-            foreach (Node node in level)
+            IEnumerable<Node> ordered = ParentNodeOrderByMode != ParentNodeOrderByMode.ByName ? level
+                : level.Where(n => n.Children.Count > 0).OrderBy(n => NameOf(n.Item), StringComparer.Ordinal)
+                    .Concat(level.Where(n => n.Children.Count == 0));
+            foreach (Node node in ordered)
             {
                 if (Filter != null && !Filter(node.Item))
                 {
@@ -291,6 +295,13 @@ namespace Lorrolor.Controls.Data
                     AddVisible(node.Children, rows);
                 }
             }
+        }
+
+        /// <summary>The name a row shows: its first string property whose name ends in Name.</summary>
+        private static string NameOf(object item)
+        {
+            var property = item.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == typeof(string) && p.Name.EndsWith("Name", StringComparison.Ordinal));
+            return property == null ? item.ToString() : (string)property.GetValue(item) ?? "";
         }
 
         private sealed class Node

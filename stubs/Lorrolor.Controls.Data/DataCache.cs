@@ -51,15 +51,24 @@ namespace Lorrolor.Data.Cache
             }
         }
 
-        /// <summary>The ids in the named property of an anonymous object (a string[], another list or a comma list), or null when it has none.</summary>
+        public static class ComposeInfo
+        {
+            /// <summary>The compose scheme with this code (its books' ids comma separated), or null.</summary>
+            public static Lorrolor.Models.ComposeFullInfo Get(string composeCode)
+            {
+                LedgerCompose compose = Ledger.Current.Compose(composeCode);
+                return compose == null ? null : new Lorrolor.Models.ComposeFullInfo
+                {
+                    compose_code = compose.Code, compose_name = compose.Name, book_ids = string.Join(",", compose.BookIds)
+                };
+            }
+        }
+
+        /// <summary>The ids in the named list property of an anonymous object, or null when it has none.</summary>
         private static string[] Ids(object param, string name)
         {
             var property = param == null ? null : param.GetType().GetProperty(name);
             object value = property == null ? null : property.GetValue(param);
-            if (value is string text)
-            {
-                return Ledger.SplitList(text);
-            }
             var list = value as IEnumerable;
             return list == null ? null : list.Cast<object>().Select(v => v == null ? "" : v.ToString()).ToArray();
         }

@@ -6,13 +6,6 @@ namespace Lorrolor.Controls.VisualTreeGrid.ViewModel
     }
 }
 
-namespace Lorrolor.Controls.Business.ViewModel
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Lorrolor.Controls.Business.ViewModel.FinanceAccount
 {
     internal static class NamespaceMarker
@@ -42,13 +35,6 @@ namespace Lorrolor.Controls.Win
 }
 
 namespace TORREBEX.WPF.Controls
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Lorrolor.Data
 {
     internal static class NamespaceMarker
     {

@@ -8,8 +8,6 @@ namespace Lorrolor.Security
     {
         public static UserIdentity Current { get; } = new UserIdentity();
 
-        public long UserId { get; set; }
-
         public UserPreference UserPreference { get; } = new UserPreference();
     }
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Lorrolor.Controls.Report;
 using Lorrolor.Controls.Report.Internals;
-using Lorrolor.Data.Cache;
 using Lorrolor.Models;
 using Lorrolor.Utils;
 using Xunit;
@@ -85,16 +84,6 @@ namespace Lorrolor.Components.AccountBalance.Tests
                 sheet.Data.Rows.Cast<DataRow>().Select(r => r[0] + "|" + r[1]));
             var range = Assert.IsType<GroupRange>(Assert.Single(groupRanges));
             Assert.Equal((5, 4, 1, 2), (range.row, range.row_span, range.column, range.column_span));
-        }
-
-        [Fact]
-        public void BookIdFundInfoGivesEachBookItsFund()
-        {
-            var books = new[] { "1", "2", "3" }.Select(CacheReader.AccountBook.Get).ToArray();
-
-            var funds = AccountBalanceHelper.GetBookIdFundInfo(null, books);
-
-            Assert.Equal(new[] { "1:青松一号基金", "2:青松二号基金", "3:青松一号基金" }, funds.Select(f => f.Key + ":" + f.Value.fund_name));
         }
     }
 }

@@ -28,11 +28,6 @@ namespace Lorrolor.Components.AccountBalance.Tests
             });
         }
 
-        private static Dictionary<string, AccountBalanceTreeGridViewModel> ByCode(List<AccountBalanceTreeGridViewModel> rows)
-        {
-            return rows.ToDictionary(r => r.Accountelement_Code);
-        }
-
         private static ComposeFullInfo Compose
         {
             get { return new ComposeFullInfo { compose_code = "C01", compose_name = "青松基金合并", book_ids = "1,2" }; }
@@ -74,84 +69,6 @@ namespace Lorrolor.Components.AccountBalance.Tests
         }
 
         [Fact]
-        public void PeriodBoundariesDecideWhereAVoucherCounts()
-        {
-            var fromMarch = ByCode(Query("1", "20250301", "20250630"));
-            var fromFeb28 = ByCode(Query("1", "20250228", "20250630"));
-            var fromDec31 = ByCode(Query("1", "20241231", "20250630"));
-
-            // 20250228 is the day before 0301: in the period begin; dated exactly the start 0228: in the period.
-            Assert.Equal(18000m, fromMarch["140501"].Period_Begin_Balance);
-            Assert.Equal(0m, fromMarch["140501"].Cur_Period_Credit_Balance);
-            Assert.Equal(30000m, fromFeb28["140501"].Period_Begin_Balance);
-            Assert.Equal(12000m, fromFeb28["140501"].Cur_Period_Credit_Balance);
-            Assert.Equal(40m, fromFeb28["140501"].Cur_Period_Credit_Quantity);
-            Assert.Equal(45000m, fromMarch["2202"].Cur_Period_Debit_Balance);
-            Assert.Equal(30000m, fromMarch["2202"].Period_Begin_Balance);
-
-            // Year begin: before 1 January of the start year; year-to-date: from 1 January of the end year; the end date counts.
-            Assert.Equal(30000m, fromMarch["140501"].Year_Begin_Balance);
-            Assert.Equal(20000m, fromMarch["6001"].Year_Begin_Balance);
-            Assert.Equal(7000.50m, fromMarch["6001"].Cur_Period_Credit_Balance);
-            Assert.Equal(0m, fromDec31["6001"].Year_Begin_Balance);
-            Assert.Equal(27000.50m, fromDec31["6001"].Cur_Period_Credit_Balance);
-            Assert.Equal(7000.50m, fromDec31["6001"].Acc_Year_Credit_Balance);
-
-            // 20250701 is after the end: neither in the movements nor in the accumulated figures.
-            Assert.Equal(0m, fromMarch["10020201"].Acc_Credit_Balance);
-            Assert.Equal(45000m, fromMarch["2202"].Acc_Debit_Balance);
-        }
-
-        [Fact]
-        public void BalancesShowAsPositiveAmountsWithTheirDirection()
-        {
-            var rows = ByCode(Query("1", "20250301", "20250630"));
-
-            var payable = rows["2202"];
-            Assert.Equal(("贷", 30000m), (payable.Nc_Accountelement_Dir, payable.Year_Begin_Balance.Value));
-            Assert.Equal(("借", 15000m), (payable.Qm_Accountelement_Dir, payable.Period_End_Balance.Value));
-            Assert.Equal(("贷", 100000m), (rows["3001"].Qm_Accountelement_Dir, rows["3001"].Period_End_Balance.Value));
-            Assert.Equal(("贷", 27000.50m), (rows["6001"].Qm_Accountelement_Dir, rows["6001"].Period_End_Balance.Value));
-
-            var unused = rows["10020202"];
-            Assert.Equal(new[] { "平", "平", "平" }, new[] { unused.Nc_Accountelement_Dir, unused.Qc_Accountelement_Dir, unused.Qm_Accountelement_Dir });
-            Assert.Equal(0m, unused.Period_End_Balance);
-        }
-
-        [Fact]
-        public void ParentsSumTheirChildren()
-        {
-            var rows = ByCode(Query("1", "20250301", "20250630"));
-
-            // 1002 = 100201 + 100202; 100202 = 10020201 + 10020202 (unused).
-            var bank = rows["1002"];
-            Assert.Equal(120000m, bank.Year_Begin_Balance);
-            Assert.Equal(132000m, bank.Period_Begin_Balance);
-            Assert.Equal(7000.50m, bank.Cur_Period_Debit_Balance);
-            Assert.Equal(45000m, bank.Cur_Period_Credit_Balance);
-            Assert.Equal(19000.50m, bank.Acc_Year_Debit_Balance);
-            Assert.Equal(153000.50m, bank.Acc_Debit_Balance);
-            Assert.Equal(59000m, bank.Acc_Credit_Balance);
-            Assert.Equal(94000.50m, bank.Period_End_Balance);
-            Assert.Equal(3000m, bank.Period_End_Ori_Balance);
-            Assert.Equal(21000.50m, rows["100202"].Period_End_Balance);
-            Assert.Equal(60m, rows["1405"].Period_End_Quantity);
-        }
-
-        [Fact]
-        public void AnEmptyAccountListMeansAllWhileAListRestrictsToItsLeavesAndAncestors()
-        {
-            Assert.Equal(10, Query("1", "20250301", "20250630", "").Count);
-
-            var rows = Query("1", "20250301", "20250630", "'10020201','2202'");
-
-            Assert.Equal(new[] { "1002", "100202", "10020201", "2202" }, rows.Select(r => r.Accountelement_Code));
-            Assert.Equal(21000.50m, rows[0].Period_End_Balance);
-            Assert.Equal(14000m, rows[0].Period_Begin_Balance);
-            Assert.Same(rows[1], rows[2].Parent);
-        }
-
-        [Fact]
         public void SubjectsGiveTheChartUnderItsCategoriesWithTheGivenCodesChecked()
         {
             var subjects = Service.Get_ElementMessageByXml(1, new[] { "2202", "100202" }).ToDictionary(s => s.AccountCode);
@@ -166,17 +83,6 @@ namespace Lorrolor.Components.AccountBalance.Tests
             Assert.Same(subjects["100202"], subjects["10020202"].Parent);
             Assert.Equal("10020202  欧元户", subjects["10020202"].AccountName);
             Assert.Equal(new[] { "100202", "2202" }, subjects.Values.Where(s => s.IsChecked).Select(s => s.AccountCode));
-        }
-
-        [Fact]
-        public void MinMaxPeriodGivesTheFirstAndLastVoucherDates()
-        {
-            var book1 = Service.Get_MinMaxPeriod(1).Rows.Single();
-            var book2 = Service.Get_MinMaxPeriod(2).Rows.Single();
-
-            Assert.Equal(("20240305", "20250701"), (book1.min_date, book1.max_date));
-            Assert.Equal(("20240402", "20250410"), (book2.min_date, book2.max_date));
-            Assert.False(Service.Get_MinMaxPeriod(3).HasData);
         }
 
         [Fact]

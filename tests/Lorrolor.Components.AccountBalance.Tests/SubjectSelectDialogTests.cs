@@ -15,9 +15,10 @@ namespace Lorrolor.Components.AccountBalance.Tests
             viewModel.LoadData("100202,2202", new AccountBalanceService());
             Assert.True(SpinWait.SpinUntil(() => !viewModel.IsBusy, TimeSpan.FromSeconds(10)));
 
-            // Roots in first-leaf order (成本类 has no account, so it is a leaf itself); the ancestors of both codes are expanded.
+            // ByName: parent nodes first, by the shown name (所 < 损 < 负 < 资 ordinal; accounts show "code  name"), then the
+            // leaves (成本类 has no account, so it is a leaf itself); the ancestors of both codes are expanded.
             var tree = viewModel.TreeSource;
-            Assert.Equal(new[] { "4", "1", "1002", "100201", "100202", "1405", "2", "2202", "3", "6" },
+            Assert.Equal(new[] { "3", "6", "2", "2202", "1", "1002", "100202", "100201", "1405", "4" },
                 tree.VisibleItems.Cast<AccountSubjectViewModel>().Select(s => s.AccountCode));
             var selected = Assert.IsType<AccountSubjectViewModel>(tree.SelectedItem);
             Assert.Equal("100202", selected.AccountCode);

@@ -120,6 +120,7 @@ namespace Lorrolor.Components.AccountBalance
                 else if (item.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_OpenAmountColumn))
                 {
                     _isOpenAmountZeroSelected = true;
+                    treelist.Columns[7].Visibility = treelist.Columns[8].Visibility = Visibility.Visible; //期初方向、期初余额
                 }
                 else if ( item.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_BalanceZeroRow) ||
                     item.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_OpenAmountZeroRow))
@@ -304,16 +305,11 @@ namespace Lorrolor.Components.AccountBalance
                         !x.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_BalanceZeroRow) &&
                         !x.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_OpenAmountZeroRow) &&
                         !x.Data.Equals("DisplayQuantity"));
-                    if (isBalanceColumn && columnItems.Count == 0)
-                    {
-                        _columnRowVisibilityTemp = checkedList.ToList();
-                        return;
-                    }
-
                     foreach (var value in changedItem.Value.Split('|'))
                     {
                         Int32.TryParse(value, out columnNumber);
-                        if (isBalanceColumn && columnItems.ToList().FirstOrDefault(x => x.Value.Split('|').Contains(value)) == null)
+                        if (isBalanceColumn && DisplayItemsSource.Any(x => x != changedItem && x.Value.Split('|').Contains(value)) &&
+                            columnItems.ToList().FirstOrDefault(x => x.Value.Split('|').Contains(value)) == null)
                         {
                             continue;
                         }
@@ -489,7 +485,7 @@ namespace Lorrolor.Components.AccountBalance
         {
             if (OriginalTreeGridItems == null || OriginalTreeGridItems.Count == 0) return;
 
-            System.Threading.Tasks.Task.Factory.StartNew(SetPrint);
+            System.Threading.Tasks.Task.Factory.StartNew(ExportExcel);
         }
 
         #endregion

@@ -20,13 +20,6 @@ using System.Windows;
 namespace Lorrolor.Components.AccountBalance {
     public partial class AccountBalanceMainTreeGridViewModel : BizLogic {
 
-        /// <summary>
-        /// 打印科目余额表
-        /// </summary>
-        private void SetPrint() {
-            ExportExcel();
-        }
-
         private void ExportExcel() {
             try {
                 // 判断机器上是否安装打印机

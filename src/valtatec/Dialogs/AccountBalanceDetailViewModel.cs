@@ -611,7 +611,7 @@ namespace Lorrolor.Components.AccountBalance
             if (!string.IsNullOrEmpty(selectModel.Voucher_No))
             {
                 Dictionary<string, object> parm = new Dictionary<string, object>();
-                parm.Add("InBookId", this.InBookId);
+                parm.Add("InBookId", string.IsNullOrEmpty(selectModel.Book_Id) ? this.InBookId : selectModel.Book_Id);
                 string filYear = selectModel.Fiscal_Year;
                 string filMonth = selectModel.Fiscal_Month;
                 if (filMonth.Length == 1)

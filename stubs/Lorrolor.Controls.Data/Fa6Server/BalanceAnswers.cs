@@ -79,8 +79,8 @@ namespace Lorrolor.Fa6Server
             };
             Amounts[] amounts =
             {
-                figures.YearBegin, figures.PeriodBegin, figures.CurrentDebit, figures.CurrentCredit,
-                figures.YearDebit, figures.YearCredit, figures.TotalDebit, figures.TotalCredit, figures.PeriodEnd,
+                figures.YearBegin.Unsigned(), figures.PeriodBegin.Unsigned(), figures.CurrentDebit, figures.CurrentCredit,
+                figures.YearDebit, figures.YearCredit, figures.TotalDebit, figures.TotalCredit, figures.PeriodEnd.Unsigned(),
             };
             for (int i = 0; i < FigureNames.Length; i++)
             {

@@ -89,7 +89,7 @@ namespace Lorrolor.Fa6Server
                 RecId = recId, Date = date, VoucherNo = "", Abstract = OpeningAbstract,
                 Debit = Amounts.Zero, Credit = Amounts.Zero,
                 AccountCode = account.Code, AccountName = account.Name, Currency = account.Currency,
-                Running = balance, RunningDirection = Figures.DirectionOf(balance.Balance, direction), BookId = "",
+                Running = balance.Unsigned(), RunningDirection = Figures.DirectionOf(balance.Balance, direction), BookId = "",
             };
         }
 
@@ -103,7 +103,7 @@ namespace Lorrolor.Fa6Server
                 Debit = Amounts.DebitOf(line), Credit = Amounts.CreditOf(line),
                 AccountCode = line.AccountCode, AccountName = lineAccount == null ? "" : lineAccount.Name,
                 Currency = line.Currency.Length > 0 ? line.Currency : accountCurrency,
-                Running = running, RunningDirection = Figures.DirectionOf(running.Balance, direction), BookId = line.Voucher.BookId,
+                Running = running.Unsigned(), RunningDirection = Figures.DirectionOf(running.Balance, direction), BookId = line.Voucher.BookId,
             };
         }
 

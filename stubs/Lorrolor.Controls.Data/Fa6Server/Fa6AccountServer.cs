@@ -11,9 +11,6 @@ namespace Lorrolor.Fa6Server
 {
     public static class Fa6AccountServer
     {
-        /// <summary>Environment variable naming the ledger file to read instead of Fa6Server/ledger.xml beside the assembly.</summary>
-        public const string LedgerVariable = Ledger.LedgerVariable;
-
         /// <summary>
         /// Answers one call. The answer's type is the one the caller casts to; expectedType (the caller's TResult) only decides
         /// Get_ElementMessageForCompose, which is asked both as QueryResult&lt;AccountSubject&gt; and as ExecuteResult (XML).

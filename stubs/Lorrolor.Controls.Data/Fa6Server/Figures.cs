@@ -56,10 +56,16 @@ namespace Lorrolor.Fa6Server
             return amounts.Aggregate(Zero, (total, a) => total + a);
         }
 
-        /// <summary>A figure as the servers show it: absolute value, two decimals, invariant culture.</summary>
+        /// <summary>A balance as the servers show it: unsigned, its direction beside it.</summary>
+        public Amounts Unsigned()
+        {
+            return new Amounts(Math.Abs(Balance), Math.Abs(Quantity), Math.Abs(Original));
+        }
+
+        /// <summary>A figure as the servers show it: two decimals, invariant culture; movements keep their sign.</summary>
         public static string Format(decimal value)
         {
-            return Math.Abs(value).ToString("0.00", CultureInfo.InvariantCulture);
+            return value.ToString("0.00", CultureInfo.InvariantCulture);
         }
     }
 

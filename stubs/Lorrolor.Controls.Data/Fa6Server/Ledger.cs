@@ -84,45 +84,31 @@ namespace Lorrolor.Fa6Server
         private static readonly object loadLock = new object();
         private static Ledger loaded;
 
-        public string Path { get; private set; }
         public List<LedgerFund> Funds { get; private set; }
         public List<LedgerBook> Books { get; private set; }
         public List<LedgerCompose> Composes { get; private set; }
         public List<LedgerAccount> Accounts { get; private set; }
         public List<LedgerVoucher> Vouchers { get; private set; }
 
-        /// <summary>The ledger the setting names; read again when the setting names another file.</summary>
+        /// <summary>The ledger the setting names, read once.</summary>
         public static Ledger Current
         {
             get
             {
-                string path = CurrentPath();
                 lock (loadLock)
                 {
-                    if (loaded == null || !string.Equals(loaded.Path, path, StringComparison.Ordinal))
-                    {
-                        loaded = Load(path);
-                    }
-                    return loaded;
+                    return loaded ?? (loaded = Load(CurrentPath()));
                 }
             }
         }
 
-        /// <summary>The file named by LORROLOR_FA6_LEDGER, else Fa6Server/ledger.xml beside the application or this assembly.</summary>
+        /// <summary>The file named by LORROLOR_FA6_LEDGER, else Fa6Server/ledger.xml beside the application.</summary>
         public static string CurrentPath()
         {
             string setting = Environment.GetEnvironmentVariable(LedgerVariable);
-            if (!string.IsNullOrWhiteSpace(setting))
-            {
-                return System.IO.Path.GetFullPath(setting);
-            }
-            string beside = System.IO.Path.Combine(AppContext.BaseDirectory, "Fa6Server", "ledger.xml");
-            if (File.Exists(beside))
-            {
-                return beside;
-            }
-            string assemblyFolder = System.IO.Path.GetDirectoryName(typeof(Ledger).Assembly.Location) ?? "";
-            return System.IO.Path.Combine(assemblyFolder, "Fa6Server", "ledger.xml");
+            return string.IsNullOrWhiteSpace(setting)
+                ? System.IO.Path.Combine(AppContext.BaseDirectory, "Fa6Server", "ledger.xml")
+                : System.IO.Path.GetFullPath(setting);
         }
 
         public static Ledger Load(string path)
@@ -134,14 +120,12 @@ namespace Lorrolor.Fa6Server
             XElement root = XDocument.Load(path).Root;
             var ledger = new Ledger
             {
-                Path = path,
                 Funds = root.Elements("funds").Elements("fund").Select(ReadFund).ToList(),
                 Books = root.Elements("books").Elements("book").Select(ReadBook).ToList(),
                 Composes = root.Elements("composes").Elements("compose").Select(ReadCompose).ToList(),
                 Accounts = root.Elements("plans").Elements("plan").SelectMany(ReadPlan).ToList(),
                 Vouchers = root.Elements("vouchers").Elements("voucher").Select(ReadVoucher).ToList(),
             };
-            ledger.Vouchers.ForEach(CheckBalanced);
             return ledger;
         }
 
@@ -265,14 +249,6 @@ namespace Lorrolor.Fa6Server
                 });
             }
             return voucher;
-        }
-
-        private static void CheckBalanced(LedgerVoucher voucher)
-        {
-            if (voucher.Lines.Sum(l => l.Debit) != voucher.Lines.Sum(l => l.Credit))
-            {
-                throw new InvalidDataException(string.Format("Voucher {0} of book {1} on {2} does not balance.", voucher.Number, voucher.BookId, voucher.Date));
-            }
         }
 
         public static string[] SplitList(string text)

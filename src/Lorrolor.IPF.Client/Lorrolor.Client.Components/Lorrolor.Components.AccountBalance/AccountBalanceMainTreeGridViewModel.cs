@@ -448,8 +448,8 @@ namespace Lorrolor.Components.AccountBalance
                 treeGridViewModelCompose.IsCompose = IsCompose;
                 treeGridViewModelCompose.AddRange(OriginalTreeGridItems.Where(u => u.Children.Count() == 0));
                 SetAccountLevel();
-                SetAccountNumber();
                 SetRowVisibility();
+                SetAccountNumber();
             }));
         }
 

@@ -26,5 +26,19 @@ namespace Lorrolor.Components.AccountBalance
                 viewModel.RadioButtonType = (string)((RadioButton)sender).Tag;
             }
         }
+
+        /// <summary>
+        /// 视图模型到来时选中它所记的查询方式
+        /// </summary>
+        private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.NewValue is AccountBalanceQueryConditionViewModel viewModel)
+            {
+                foreach (var radioButton in new[] { single, range, account })
+                {
+                    radioButton.IsChecked = Equals(radioButton.Tag, viewModel.RadioButtonType);
+                }
+            }
+        }
     }
 }
