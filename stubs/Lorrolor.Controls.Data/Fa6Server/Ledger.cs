@@ -107,8 +107,8 @@ namespace Lorrolor.Fa6Server
         {
             string setting = Environment.GetEnvironmentVariable(LedgerVariable);
             return string.IsNullOrWhiteSpace(setting)
-                ? System.IO.Path.Combine(AppContext.BaseDirectory, "Fa6Server", "ledger.xml")
-                : System.IO.Path.GetFullPath(setting);
+                ? Path.Combine(AppContext.BaseDirectory, "Fa6Server", "ledger.xml")
+                : Path.GetFullPath(setting);
         }
 
         public static Ledger Load(string path)
