@@ -143,6 +143,7 @@ namespace Lorrolor.Components.AccountBalance
                     try
                     {
                         //获取已选择科目
+                        listArr = null;
                         if (accountSubject != null)
                         {
                             listArr = accountSubject.Split(',');
@@ -183,6 +184,7 @@ namespace Lorrolor.Components.AccountBalance
                         }
                         else
                         {
+                            _accountSubjectViewModelList = new List<AccountSubjectViewModel>();
                             Resolver.Default.Resolve<IMessageBox>().Show("数据加载不成功!", "提示", Lorrolor.Utils.MessageBoxButton.OK, Lorrolor.Utils.MessageBoxImage.Warning, Lorrolor.Utils.MessageBoxResult.OK);
                             return;
                         }
@@ -203,7 +205,7 @@ namespace Lorrolor.Components.AccountBalance
 
         private void OnApply()
         {
-            var ret = _accountSubjectViewModelList.AsParallel().ToList();
+            var ret = _accountSubjectViewModelList.AsParallel().AsOrdered().ToList();
             var findList = ret.FindAll(p => p.IsChecked == true);
             var strSelDataRow = string.Empty;
             if (findList != null)
@@ -244,7 +246,7 @@ namespace Lorrolor.Components.AccountBalance
         /// <param name="text">要筛选的文本</param>
         private void SetExpandTree(string text)
         {
-            var ret = _accountSubjectViewModelList.AsParallel().ToList();
+            var ret = _accountSubjectViewModelList.AsParallel().AsOrdered().ToList();
             var selectedItem = ret.Find(p => p.AccountCode.StartsWith(text) || p.AccountName.StartsWith(text));
             if (selectedItem != null)
             {

@@ -14,7 +14,8 @@ namespace Lorrolor.Components.AccountBalance.Tests
     ///   140501   year begin 30000 (100), period begin 30000−12000 = 18000 (60), no movement, end 18000 (60)
     ///   2202 贷  begin 30000 贷, debit 45000 (0301), end −15000 = 15000 借
     ///   3001 贷  100000 贷 throughout; 6001 贷 year begin 20000 (20241231), credit 7000.50, end 27000.50 贷
-    /// Book 2: 3001 50000 贷 since 20240402; on 20250410 140501 +9000 (30), paid 5000 from 100201 and 4000 owed on 2202.
+    /// Book 2: 3001 50000 贷 since 20240402; on 20250410 140501 +9000 (30), paid 5000 from 100201 and 4000 owed on 2202;
+    /// on 20250520 a red reversal of 7000.50 on 6001 against 100201.
     /// </summary>
     public class AccountBalanceServiceTests
     {
@@ -83,6 +84,19 @@ namespace Lorrolor.Components.AccountBalance.Tests
             Assert.Same(subjects["100202"], subjects["10020202"].Parent);
             Assert.Equal("10020202  欧元户", subjects["10020202"].AccountName);
             Assert.Equal(new[] { "100202", "2202" }, subjects.Values.Where(s => s.IsChecked).Select(s => s.AccountCode));
+
+            var composeSubjects = Service.Get_ElementMessageByXmlForCompose("C01", new[] { "1", "2" }, new[] { "2202" });
+            Assert.Equal(15, composeSubjects.Count);
+            Assert.Equal(new[] { "2202" }, composeSubjects.Where(s => s.IsChecked).Select(s => s.AccountCode));
+        }
+
+        [Fact]
+        public void DetailDialogOpensWithoutDatesOrLastCodeFlag()
+        {
+            var viewModel = new AccountBalanceDetailViewModel(new Dictionary<string, object> { { "InBookId", "1" }, { "InAccountelementCode", "1002" } });
+
+            Assert.False(viewModel.IsLastAccountCode);
+            Assert.Null(viewModel.DateRange);
         }
 
         [Fact]
@@ -126,6 +140,8 @@ namespace Lorrolor.Components.AccountBalance.Tests
             Assert.All(logs.Children, c => Assert.Equal("", c.Accountelement_Name));
             Assert.Equal((18000m, 9000m, 27000m, 90m), (logs.Period_Begin_Balance.Value, logs.Cur_Period_Debit_Balance.Value, logs.Period_End_Balance.Value, logs.Period_End_Quantity.Value));
             Assert.Equal(150000m, nodes.Single(n => n.Accountelement_Code == "3001").Period_End_Balance);
+            // 6001: book 1 credits 7000.50, book 2 reverses 7000.50 in red: the scheme's current credit is zero.
+            Assert.Equal(0m, nodes.Single(n => n.Accountelement_Code == "6001").Cur_Period_Credit_Balance);
         }
 
         [Fact]

@@ -30,5 +30,21 @@ namespace Lorrolor.Components.AccountBalance.Tests
             viewModel.ApplyCommand.Execute(null);
             Assert.Equal("100202,2202,3001", applied);
         }
+
+        [Fact]
+        public void ApplyAfterAFailedLoadGivesNoCodes()
+        {
+            var viewModel = new AccountSubjectSelectDialogViewModel();
+            typeof(AccountSubjectSelectDialogViewModel).GetProperty("IsCompose").SetValue(viewModel, true); // the scheme's books are not given
+
+            viewModel.LoadData("2202", new AccountBalanceService());
+            Assert.True(SpinWait.SpinUntil(() => !viewModel.IsBusy, TimeSpan.FromSeconds(10)));
+            Assert.Contains(TestHost.Messages.Shown, m => m.Contains("数据加载不成功"));
+
+            object applied = null;
+            viewModel.Applied += (sender, e) => applied = sender;
+            viewModel.ApplyCommand.Execute(null);
+            Assert.Equal("", applied);
+        }
     }
 }

@@ -488,7 +488,7 @@ namespace Lorrolor.Components.AccountBalance
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex) { base.ShowException(ex); }
                 finally
                 {
                     base.CloseBusy();

@@ -348,7 +348,7 @@ namespace Lorrolor.Components.AccountBalance {
                 printDataTable.Data = dataGrids;
                 printDataTable.RowDefinations = rowDefination;
                 PrintDesigner print = new PrintDesigner(printDataTable);
-                Resolver.Default.Resolve<IDispatcher>().BeginInvoke(new Action(delegate {
+                Resolver.Default.Resolve<IDispatcher>().Invoke(new Action(delegate {
                     if(QueryMode == QueryMode.View) {
                         var settings = Lorrolor.Controls.ReportHelper.PrinterIsInstalled();
                         if(settings == null) {

@@ -195,7 +195,8 @@ namespace Lorrolor.Components.AccountBalance
             set
             {
                 this._InBeginDate = value;
-                this.DateRange = "@@ 至 **".Replace("@@", string.Format("{0}-{1}-{2}", value.Substring(0, 4), value.Substring(4, 2), value.Substring(6, 2)));
+                if (!string.IsNullOrEmpty(value))
+                    this.DateRange = "@@ 至 **".Replace("@@", string.Format("{0}-{1}-{2}", value.Substring(0, 4), value.Substring(4, 2), value.Substring(6, 2)));
                 this.OnPropertyChanged("InBeginDate");
             }
         }
@@ -212,7 +213,8 @@ namespace Lorrolor.Components.AccountBalance
             set
             {
                 this._InEndDate = value;
-                this.DateRange = DateRange.Replace("**", string.Format("{0}-{1}-{2}", value.Substring(0, 4), value.Substring(4, 2), value.Substring(6, 2)));
+                if (!string.IsNullOrEmpty(value) && DateRange != null)
+                    this.DateRange = DateRange.Replace("**", string.Format("{0}-{1}-{2}", value.Substring(0, 4), value.Substring(4, 2), value.Substring(6, 2)));
                 this.OnPropertyChanged("InEndDate");
             }
         }
@@ -306,7 +308,7 @@ namespace Lorrolor.Components.AccountBalance
             InEndDate = value == null ? string.Empty : value.ToString();
 
             parms.TryGetValue("InIsLastCode", out value);
-            IsLastAccountCode = (bool)value;
+            IsLastAccountCode = value != null && (bool)value;
 
             this.query = new RelayCommand(this.OnQuery);
             _DataGridItemsSource = new HugeObservableCollection<AccountBalanceDetailDataGridViewModel>();
@@ -503,6 +505,7 @@ namespace Lorrolor.Components.AccountBalance
                 catch (Exception ex)
                 {
                     Log.Default.Error("查询科目明细账数据异常", ex);
+                    this.ShowToast(string.Format("报表查询发生异常：{0}", ex.Message), ToastMode.Error, 2 * 1000);
                 }
 
             });

@@ -42,7 +42,7 @@ namespace Lorrolor.Fa6Server
             return chart == null ? new QueryResult<AccountSubject>() : Answers.Rows(chart.Select(ToSubject));
         }
 
-        /// <summary>Get_ElementMessageForCompose asked for QueryResult: the accounts of the plans (plancodes, else the books' plans).</summary>
+        /// <summary>Get_ElementMessageForCompose: the accounts of the plans (plancodes, else the books' plans).</summary>
         public static QueryResult<AccountSubject> SubjectsForCompose(Query query)
         {
             List<LedgerAccount> chart = ComposeChart(query);
@@ -56,7 +56,7 @@ namespace Lorrolor.Fa6Server
             return chart == null ? Answers.Failed("Unknown book_id " + query.Text("book_id") + ".") : Answers.StaticData(chart.Select(ToSubjectRow));
         }
 
-        /// <summary>Get_ElementMessageForCompose asked for ExecuteResult: the compose chart as XML rows.</summary>
+        /// <summary>Get_ElementMessageByXmlForCompose: the compose chart as XML rows.</summary>
         public static object SubjectXmlForCompose(Query query)
         {
             List<LedgerAccount> chart = ComposeChart(query);

@@ -12,20 +12,20 @@ namespace Lorrolor.Fa6Server
     public static class Fa6AccountServer
     {
         /// <summary>
-        /// Answers one call. The answer's type is the one the caller casts to; expectedType (the caller's TResult) only decides
-        /// Get_ElementMessageForCompose, which is asked both as QueryResult&lt;AccountSubject&gt; and as ExecuteResult (XML).
+        /// Answers one call. The answer's type is the one the caller casts to; expectedType (the caller's TResult) only shapes
+        /// the failed answer.
         /// </summary>
         public static object Execute(string sid, string apiName, IDictionary<string, object> parameters, Type expectedType = null)
         {
             var query = new Query(parameters);
             object answer = sid == ReportPlatform.Sid
                 ? ReportPlatform.Answer(apiName, query)
-                : Answer(apiName, query, expectedType);
+                : Answer(apiName, query);
             return answer ?? Answers.FailedAs(expectedType, string.Format("{0} does not answer {1}.", sid, apiName));
         }
 
         /// <summary>The account server's answer, or null for an ApiName it does not know.</summary>
-        private static object Answer(string apiName, Query query, Type expectedType)
+        private static object Answer(string apiName, Query query)
         {
             switch (apiName)
             {
@@ -34,8 +34,8 @@ namespace Lorrolor.Fa6Server
                 case "GetAccountbookPlancodes": return BookAnswers.PlanCodes(query);
                 case "Get_ElementMessage": return BookAnswers.Subjects(query);
                 case "Get_ElementMessageByXml": return BookAnswers.SubjectXml(query);
-                case "Get_ElementMessageForCompose":
-                    return expectedType == typeof(ExecuteResult) ? BookAnswers.SubjectXmlForCompose(query) : BookAnswers.SubjectsForCompose(query);
+                case "Get_ElementMessageForCompose": return BookAnswers.SubjectsForCompose(query);
+                case "Get_ElementMessageByXmlForCompose": return BookAnswers.SubjectXmlForCompose(query);
                 case "dat_account_subject_balance": return BalanceAnswers.SubjectBalance(query);
                 case "dat_account_balance_compose": return BalanceAnswers.ComposeBalance(query);
                 case "dat_account_balance_detail": return DetailAnswers.Detail(query, false);

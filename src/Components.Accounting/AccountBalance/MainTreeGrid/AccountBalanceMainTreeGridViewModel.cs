@@ -170,7 +170,8 @@ namespace Lorrolor.Components.AccountBalance
                         row[LorrolorLanguage.Base_PeriodEndQuantity] = u.Period_End_Quantity;
                     if (dtv.Columns.Contains(LorrolorLanguage.Base_PeriodEndOriBalance))
                         row[LorrolorLanguage.Base_PeriodEndOriBalance] = u.Period_End_Ori_Balance;
-                    row[LorrolorLanguage.Base_OriginalCurrency] = u.Original_Currency;
+                    if (dtv.Columns.Contains(LorrolorLanguage.Base_OriginalCurrency))
+                        row[LorrolorLanguage.Base_OriginalCurrency] = u.Original_Currency;
                     dtv.Rows.Add(row);
                 }
             );
@@ -179,7 +180,7 @@ namespace Lorrolor.Components.AccountBalance
             List<DataColumn> _ShowHeaderColumns = new List<DataColumn>();
             foreach (DataColumn column in dtv.Columns)
             {
-                _ShowHeaderColumns.Add(column);
+                _ShowHeaderColumns.Add(new DataColumn(ColumnInfos.First(c => c.Value.Item1 == column).Key));
             }
             for (int k = 0; k < dtv.Columns.Count; k++)
             {
@@ -202,7 +203,7 @@ namespace Lorrolor.Components.AccountBalance
                 else if (column.ColumnName == LorrolorLanguage.Base_CurPeriodDebitBalance)
                 {
                     row2[k] = LorrolorLanguage.Cur_Period_Balance;
-                    MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Cur_Period"))));
+                    MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Cur_Period_Debit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_CurPeriodCreditBalance)
                 {
@@ -212,7 +213,7 @@ namespace Lorrolor.Components.AccountBalance
                 else if (column.ColumnName == LorrolorLanguage.Base_AccYearDebitBalance)
                 {
                     row2[k] = LorrolorLanguage.Acc_Year_Balance;
-                    MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Year"))));
+                    MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Year_Debit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_AccYearCreditBalance)
                 {
@@ -222,7 +223,7 @@ namespace Lorrolor.Components.AccountBalance
                 else if (column.ColumnName == LorrolorLanguage.Base_AccDebitBalance)
                 {
                     row2[k] = LorrolorLanguage.Base_AccBalance;
-                    MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc"))));
+                    MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Debit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_AccCreditBalance)
                 {

@@ -212,7 +212,7 @@ namespace Lorrolor.Components.AccountBalance
             var option = new ServiceOptionAttribute()
             {
                 SID = ServiceId.fa6_account_server,
-                ApiName = "Get_ElementMessageForCompose"
+                ApiName = "Get_ElementMessageByXmlForCompose"
             };
            
             ExecuteResult result = Execute<object, ExecuteResult>(queryParam, option);  
@@ -763,7 +763,7 @@ namespace Lorrolor.Components.AccountBalance
             decimal leftValue = !left.HasValue ? 0 : left.Value;
             decimal rightValue = !right.HasValue ? 0 : right.Value;
             var result = leftValue + rightValue;
-            if (result == 0)
+            if (result == 0 && !left.HasValue)
             {
                 return right;
             }

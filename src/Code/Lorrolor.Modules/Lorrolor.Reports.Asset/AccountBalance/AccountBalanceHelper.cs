@@ -415,9 +415,9 @@ namespace Lorrolor.Components.AccountBalance
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    Lorrolor.Logging.Log.Default.Error("展开报表数据失败", ex);
                 }
 
             }
