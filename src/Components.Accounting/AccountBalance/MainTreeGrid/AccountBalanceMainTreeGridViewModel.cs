@@ -178,6 +178,7 @@ namespace Lorrolor.Components.AccountBalance
             DataRow row2 = dtv.NewRow();
             List<MergePoint> MergePoints = new List<MergePoint>();
             List<DataColumn> _ShowHeaderColumns = new List<DataColumn>();
+            //表头分组按字段键（如 Year_Begin_Balance）计数，列名是显示标题
             foreach (DataColumn column in dtv.Columns)
             {
                 _ShowHeaderColumns.Add(new DataColumn(ColumnInfos.First(c => c.Value.Item1 == column).Key));

@@ -2,6 +2,7 @@ using Lorrolor.Controls;
 using Lorrolor.Controls.Data;
 using Lorrolor.Controls.Report;
 using Lorrolor.Data.Cache;
+using Lorrolor.Logging;
 using Lorrolor.Models;
 using Lorrolor.Net;
 using HSUCF.WPF.Core;
@@ -417,7 +418,7 @@ namespace Lorrolor.Components.AccountBalance
                 }
                 catch (Exception ex)
                 {
-                    Lorrolor.Logging.Log.Default.Error("展开报表数据失败", ex);
+                    Log.Default.Error("展开报表数据失败", ex);
                 }
 
             }
