@@ -1,4 +1,3 @@
-using wUjTLCajjL71H1HGhL;
 using Lorrolor.Controls.Data;
 using Lorrolor.Core;
 using Lorrolor.Export;
@@ -22,61 +21,61 @@ namespace Lorrolor.Components.AccountBalance
 
 		private void SaveExcel(string fileName)
 		{
-			new ae { fileName = fileName, fi = this }.ExportFile();
+			new ExportFileClosure { fileName = fileName, owner = this }.ExportFile();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsNotExcludedOption(SelectItem obj)
 		{
-			return !((object)obj.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2758)) && !((object)obj.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2790));
+			return !obj.Data.ToString().Equals(StringTable.Get(2758)) && !obj.Data.ToString().Equals(StringTable.Get(2790));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsFirstOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2704));
+			return p.Data.ToString().Equals(StringTable.Get(2704));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsSecondOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2736));
+			return p.Data.ToString().Equals(StringTable.Get(2736));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsThirdOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3178));
+			return p.Data.ToString().Equals(StringTable.Get(3178));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsFourthOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3216));
+			return p.Data.ToString().Equals(StringTable.Get(3216));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsFifthOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3268));
+			return p.Data.ToString().Equals(StringTable.Get(3268));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsSixthOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3316));
+			return p.Data.ToString().Equals(StringTable.Get(3316));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsSeventhOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3372));
+			return p.Data.ToString().Equals(StringTable.Get(3372));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool IsEighthOption(SelectItem p)
 		{
-			return ((object)p.Data).ToString().Equals(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3424));
+			return p.Data.ToString().Equals(StringTable.Get(3424));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,28 +92,24 @@ namespace Lorrolor.Components.AccountBalance
 
 			public AccountBalanceMainTreeGridViewModel owner;
 
-			private static Func<AccountBook, string> bookIdSelector;
-
-			private static Func<AccountBalanceTreeGridViewModel, bool> leafFilter;
-
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void Search()
 			{
 				try
 				{
-					owner.accountBalanceDictionary[IlJLjOhxgp9hKiDMU3.iAGT7PZUW(2406)] = (object)((ComposeInfo)composeInfo).compose_code;
-					owner.accountBalanceDictionary[IlJLjOhxgp9hKiDMU3.iAGT7PZUW(1506)] = (object)string.Join(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(226), Enumerable.ToArray<string>(Enumerable.Select<AccountBook, string>((IEnumerable<AccountBook>)accountBooks, bookIdSelector ?? (bookIdSelector = new Func<AccountBook, string>(GetBookId)))));
-					if (owner.accountBalanceDictionary.ContainsKey(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3906)))
+					owner.accountBalanceDictionary[StringTable.Get(2406)] = composeInfo.compose_code;
+					owner.accountBalanceDictionary[StringTable.Get(1506)] = string.Join(StringTable.Get(226), accountBooks.Select(GetBookId).ToArray());
+					if (owner.accountBalanceDictionary.ContainsKey(StringTable.Get(3906)))
 					{
-						owner.accountBalanceDictionary.Remove(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(3906));
+						owner.accountBalanceDictionary.Remove(StringTable.Get(3906));
 					}
 					owner.OriginalTreeGridItems = owner.service.Search_Account_BalanceForCompose(owner.accountBalanceDictionary, composeInfo, accountBooks);
-					Resolver.Default.Resolve<IDispatcher>().BeginInvoke((Delegate)new Action(RefreshGrid), new object[0]);
+					Resolver.Default.Resolve<IDispatcher>().BeginInvoke(new Action(RefreshGrid));
 				}
 				catch (Exception ex)
 				{
-					Log.Default.Error(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(4984), ex);
-					owner.ShowToast(string.Format(IlJLjOhxgp9hKiDMU3.iAGT7PZUW(5018), (object)ex.Message), ToastMode.Warn, 2000);
+					Log.Default.Error(StringTable.Get(4984), ex);
+					owner.ShowToast(string.Format(StringTable.Get(5018), ex.Message), ToastMode.Warn, 2000);
 				}
 				finally
 				{
@@ -132,16 +127,9 @@ namespace Lorrolor.Components.AccountBalance
 			private void RefreshGrid()
 			{
 				owner.SetDisplayQuantity();
-				((TreeGridViewModel)owner.treeGridViewModelCompose).Clear();
+				owner.treeGridViewModelCompose.Clear();
 				owner.treeGridViewModelCompose.IsCompose = owner.IsCompose;
-				Lorrolor.Controls.Data.TreeGridViewModelCompose treeGrid = owner.treeGridViewModelCompose;
-				List<AccountBalanceTreeGridViewModel> rows = owner.OriginalTreeGridItems;
-				Func<AccountBalanceTreeGridViewModel, bool> predicate;
-				if ((predicate = leafFilter) == null)
-				{
-					predicate = (leafFilter = new Func<AccountBalanceTreeGridViewModel, bool>(IsLeaf));
-				}
-				((TreeGridViewModel)treeGrid).AddRange((IEnumerable)Enumerable.Where<AccountBalanceTreeGridViewModel>((IEnumerable<AccountBalanceTreeGridViewModel>)rows, predicate));
+				owner.treeGridViewModelCompose.AddRange(owner.OriginalTreeGridItems.Where(IsLeaf));
 				owner.SetAccountLevel();
 				owner.SetRowVisibility();
 				owner.SetAccountNumber();
@@ -150,7 +138,7 @@ namespace Lorrolor.Components.AccountBalance
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private static bool IsLeaf(AccountBalanceTreeGridViewModel u)
 			{
-				return Enumerable.Count<AccountBalanceTreeGridViewModel>((IEnumerable<AccountBalanceTreeGridViewModel>)u.Children) == 0;
+				return u.Children.Count() == 0;
 			}
 		}
 
@@ -168,11 +156,11 @@ namespace Lorrolor.Components.AccountBalance
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void AddItemByData(string p)
 			{
-				SelectItem item = Enumerable.FirstOrDefault<SelectItem>((IEnumerable<SelectItem>)itemListScope.itemList, (Func<SelectItem, bool>)delegate(SelectItem f)
+				SelectItem item = itemListScope.itemList.FirstOrDefault(delegate(SelectItem f)
 				{
-					return ((object)f.Data).ToString().Equals(p);
+					return f.Data.ToString().Equals(p);
 				});
-				if ((object)item != null)
+				if (item != null)
 				{
 					list.Add(item);
 				}
@@ -186,10 +174,10 @@ namespace Lorrolor.Components.AccountBalance
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public bool ValueContains(SelectItem u)
 			{
-				return Enumerable.Contains<string>((IEnumerable<string>)u.Value.Split(new char[]
+				return u.Value.Split(new char[]
 				{
 					'|'
-				}), s);
+				}).Contains(s);
 			}
 		}
 
@@ -227,21 +215,21 @@ namespace Lorrolor.Components.AccountBalance
 			}
 		}
 
-		private sealed partial class ae
+		private sealed partial class ExportFileClosure
 		{
 			public string fileName;
 
-			public AccountBalanceMainTreeGridViewModel fi;
+			public AccountBalanceMainTreeGridViewModel owner;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void ExportFile()
 			{
-				ExportHelper.ExportSingleExcelInvoke(fileName, new Func<string, string, bool>(fk));
+				ExportHelper.ExportSingleExcelInvoke(fileName, new Func<string, string, bool>(ExportTo));
 			}
 
-			private bool fk(string path, string name)
+			private bool ExportTo(string path, string name)
 			{
-				fi.ExportExcel(System.IO.Path.Combine(path, name));
+				owner.ExportExcel(System.IO.Path.Combine(path, name));
 				return true;
 			}
 		}

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 
-namespace wUjTLCajjL71H1HGhL
+namespace Lorrolor.Components.AccountBalance
 {
     /// <summary>
     /// 科目余额表的字符串表：键为字符串在表中的偏移
     /// </summary>
-    internal static class IlJLjOhxgp9hKiDMU3
+    internal static class StringTable
     {
         private static readonly Dictionary<int, string> table = new Dictionary<int, string>
         {
@@ -27,7 +27,7 @@ namespace wUjTLCajjL71H1HGhL
             { 5018, "组合查询失败：{0}" },
         };
 
-        public static string iAGT7PZUW(int id)
+        public static string Get(int id)
         {
             return table[id];
         }
