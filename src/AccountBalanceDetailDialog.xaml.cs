@@ -21,16 +21,16 @@ namespace Lorrolor.Components.AccountBalance
         public AccountBalanceDetailDialog()
         {
             InitializeComponent();
-            DataContextChanged -= BalanceStatementDetailModule_DataContextChanged;
-            DataContextChanged += BalanceStatementDetailModule_DataContextChanged;
+            DataContextChanged -= AccountBalanceDetailDialog_DataContextChanged;
+            DataContextChanged += AccountBalanceDetailDialog_DataContextChanged;
         }
 
         /// <summary>
-        /// Handles the DataContextChanged event of the BalanceStatementDetailModule control.
+        /// Handles the DataContextChanged event of the AccountBalanceDetailDialog control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="System.Windows.DependencyPropertyChangedEventArgs"/> instance containing the event data.</param>
-        private void BalanceStatementDetailModule_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void AccountBalanceDetailDialog_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             _viewModel = DataContext as AccountBalanceDetailViewModel;
             _viewModel?.InitLogic(DataGrid);

@@ -29,7 +29,7 @@ namespace Lorrolor.Components.AccountBalance
         public event System.EventHandler DisposeControl;
         #endregion
 
-        private AccountBalanceService asv = null;
+        private AccountBalanceService service = null;
         private string _caBookFullName;
         private System.Windows.Controls.DataGrid _dataGrid;
         #region public Lorrolor.Controls.ILorrolorReport LorrolorReport
@@ -361,7 +361,7 @@ namespace Lorrolor.Components.AccountBalance
             logic.ControlParam.OnPropertyValueChanged += ControlParam_OnPropertyValueChanged;
             logic.ItemsSource = GetHideColumn();
             List<SelectItem> list = new List<SelectItem>();
-            string value = ((IPreference)UserIdentity.Current.UserPreference).GetSection("LorrolorViewSectionKey").GetValue<string>("Key1");
+            string value = UserIdentity.Current.UserPreference.GetSection("LorrolorViewSectionKey").GetValue<string>("Key1");
             if (!string.IsNullOrEmpty(value))
             {
                 var sArray = value.Split(',');
@@ -374,36 +374,36 @@ namespace Lorrolor.Components.AccountBalance
             }
             logic.CheckedItems = list;
             this.InsertQueryElements(logic);
-            asv = new AccountBalanceService();
+            service = new AccountBalanceService();
             OnQuery();
         }
 
         #endregion
 
-        #region private void ControlParam_OnPropertyValueChanged(object arg1, object arg2)
-        private void ControlParam_OnPropertyValueChanged(object arg1, object arg2)
+        #region private void ControlParam_OnPropertyValueChanged(object sender, object checkedItems)
+        private void ControlParam_OnPropertyValueChanged(object sender, object checkedItems)
         {
-            int[] colorIndexArr = new int[] { 10, 13, 17 };
-            int[] transIndexArr = new int[] { 11, 14, 18 };
-            if ((arg2 as List<SelectItem>).Count == 0)
+            int[] quantityColumns = new int[] { 10, 13, 17 };
+            int[] oriColumns = new int[] { 11, 14, 18 };
+            if ((checkedItems as List<SelectItem>).Count == 0)
             {
-                colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
-                transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
+                quantityColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
+                oriColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
             }
-            else if ((arg2 as List<SelectItem>).Count == 1 && (arg2 as List<SelectItem>)[0].Data.Equals(AccountBalanceDetailColumnEnum.QuantityColumn.ToString()))
+            else if ((checkedItems as List<SelectItem>).Count == 1 && (checkedItems as List<SelectItem>)[0].Data.Equals(AccountBalanceDetailColumnEnum.QuantityColumn.ToString()))
             {
-                colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
-                transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
+                quantityColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
+                oriColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
             }
-            else if ((arg2 as List<SelectItem>).Count == 1 && (arg2 as List<SelectItem>)[0].Data.Equals(AccountBalanceDetailColumnEnum.OriColumn.ToString()))
+            else if ((checkedItems as List<SelectItem>).Count == 1 && (checkedItems as List<SelectItem>)[0].Data.Equals(AccountBalanceDetailColumnEnum.OriColumn.ToString()))
             {
-                transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
-                colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
+                oriColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
+                quantityColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Collapsed);
             }
             else
             {
-                colorIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
-                transIndexArr.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
+                quantityColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
+                oriColumns.ForEach(n => this._dataGrid.Columns[n].Visibility = System.Windows.Visibility.Visible);
             }
         }
 
@@ -455,7 +455,7 @@ namespace Lorrolor.Components.AccountBalance
             {
                 value = value + item.Data.ToString() + ",";
             }
-            ((IPreference)UserIdentity.Current.UserPreference).GetSection("LorrolorViewSectionKey").SetValue("Key1", value.TrimEnd(','));
+            UserIdentity.Current.UserPreference.GetSection("LorrolorViewSectionKey").SetValue("Key1", value.TrimEnd(','));
         }
         #endregion
 
@@ -491,7 +491,7 @@ namespace Lorrolor.Components.AccountBalance
                 try
                 {
                     Dictionary<string, object> queryParm = GetQueryParam();
-                    List<AccountBalanceDetailDataGridViewModel> list = asv.Search_Account_Balance_Detail(queryParm);
+                    List<AccountBalanceDetailDataGridViewModel> list = service.Search_Account_Balance_Detail(queryParm);
 
                     Resolver.Default.Resolve<IDispatcher>().BeginInvoke(new Action(() =>
                     {
@@ -528,7 +528,7 @@ namespace Lorrolor.Components.AccountBalance
 
                     queryParm["InBookId"] = string.Join(",", _composeBookIds.ToArray());
 
-                    List<AccountBalanceDetailDataGridViewModel> result = asv.Search_Account_Balance_DetailForCompose(queryParm, _composeInfo, _composeAccountBooks);
+                    List<AccountBalanceDetailDataGridViewModel> result = service.Search_Account_Balance_DetailForCompose(queryParm, _composeInfo, _composeAccountBooks);
 
                     Resolver.Default.Resolve<IDispatcher>().BeginInvoke(new Action(() =>
                     {

@@ -130,7 +130,7 @@ namespace Lorrolor.Components.AccountBalance
         {
             if (visbleColumns is List<SelectItem>)
             {
-                (visbleColumns as List<SelectItem>).ForEach((Action<SelectItem>)(obj =>
+                (visbleColumns as List<SelectItem>).ForEach(obj =>
                 {
                     if (!obj.Value.Equals(AccountBalanceFaTreeGridColumnEnum.BalanceZeroRow.ToString()) && !obj.Value.Equals(AccountBalanceFaTreeGridColumnEnum.OpenAmountZeroRow.ToString()))
                     {
@@ -150,12 +150,12 @@ namespace Lorrolor.Components.AccountBalance
                             faTreeGrid.Columns[number].Visibility = System.Windows.Visibility.Visible;
                         }
                     }
-                }));
+                });
                 faTreeGrid.InvalidateVisual();
             }
             if (hideColumns is List<SelectItem>)
             {
-                (hideColumns as List<SelectItem>).ForEach((Action<SelectItem>)(obj =>
+                (hideColumns as List<SelectItem>).ForEach(obj =>
                 {
                     if (!obj.Value.Equals(AccountBalanceFaTreeGridColumnEnum.BalanceZeroRow.ToString()) && !obj.Value.Equals(AccountBalanceFaTreeGridColumnEnum.OpenAmountZeroRow.ToString()))
                     {
@@ -168,7 +168,7 @@ namespace Lorrolor.Components.AccountBalance
                             faTreeGrid.Columns[number].Visibility = System.Windows.Visibility.Collapsed;
                         }
                     }
-                }));
+                });
                 faTreeGrid.InvalidateVisual();
             }
         }

@@ -78,22 +78,22 @@ namespace Lorrolor.Components.AccountBalance
             var columns = treelist.Columns.ToList().FindAll(p => p.Visibility == Visibility.Visible);
             columns.ForEach(obj =>
             {
-                Tuple<System.Data.DataColumn, Lorrolor.Office.Excel.Horizontal> Tuple1;
-                if (ColumnInfos.TryGetValue(obj.SortMemberPath, out Tuple1))
+                Tuple<System.Data.DataColumn, Lorrolor.Office.Excel.Horizontal> columnInfo;
+                if (ColumnInfos.TryGetValue(obj.SortMemberPath, out columnInfo))
                 {
                     //标题、表头与数据同列写入，列类型放宽为 object
-                    Tuple1.Item1.DataType = typeof(object);
-                    dtv.Columns.Add(Tuple1.Item1);
+                    columnInfo.Item1.DataType = typeof(object);
+                    dtv.Columns.Add(columnInfo.Item1);
                     DataStyle style = new DataStyle
                     {
                         RowIndex = 0,
                         ColumnIndex = columnIndex++
                     };
-                    if (Tuple1.Item2 == Lorrolor.Office.Excel.Horizontal.Left)
+                    if (columnInfo.Item2 == Lorrolor.Office.Excel.Horizontal.Left)
                         style.CellStyle = leftStyle;
-                    if (Tuple1.Item2 == Lorrolor.Office.Excel.Horizontal.Right)
+                    if (columnInfo.Item2 == Lorrolor.Office.Excel.Horizontal.Right)
                         style.CellStyle = rightStyle;
-                    if (Tuple1.Item2 == Lorrolor.Office.Excel.Horizontal.Center)
+                    if (columnInfo.Item2 == Lorrolor.Office.Excel.Horizontal.Center)
                         style.CellStyle = centerStyle;
                     _datastyles.Add(style);
                 }
@@ -175,7 +175,7 @@ namespace Lorrolor.Components.AccountBalance
                     dtv.Rows.Add(row);
                 }
             );
-            DataRow row2 = dtv.NewRow();
+            DataRow headerRow = dtv.NewRow();
             List<MergePoint> MergePoints = new List<MergePoint>();
             List<DataColumn> _ShowHeaderColumns = new List<DataColumn>();
             //表头分组按字段键（如 Year_Begin_Balance）计数，列名是显示标题
@@ -188,56 +188,56 @@ namespace Lorrolor.Components.AccountBalance
                 DataColumn column = dtv.Columns[k];
                 if (column.ColumnName == LorrolorLanguage.Base_SubjectCode || column.ColumnName == LorrolorLanguage.Base_SubjectName || column.ColumnName == FundName || column.ColumnName == LorrolorLanguage.Base_OriginalCurrency)
                 {
-                    row2[k] = column.Caption;
+                    headerRow[k] = column.Caption;
                     MergePoints.Add(new MergePoint(3, k + 1, 4, k + 1));
                 }
                 else if (column.ColumnName == LorrolorLanguage.IsectExpenseReimburseInfo_NcDir)
                 {
-                    row2[k] = LorrolorLanguage.Year_Begin_Balance;
+                    headerRow[k] = LorrolorLanguage.Year_Begin_Balance;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + 1 + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Year_Begin"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.IsectExpenseReimburseInfo_QcDir)
                 {
-                    row2[k] = LorrolorLanguage.Period_Begin_Balance;
+                    headerRow[k] = LorrolorLanguage.Period_Begin_Balance;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + 1 + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Period_Begin"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_CurPeriodDebitBalance)
                 {
-                    row2[k] = LorrolorLanguage.Cur_Period_Balance;
+                    headerRow[k] = LorrolorLanguage.Cur_Period_Balance;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Cur_Period_Debit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_CurPeriodCreditBalance)
                 {
-                    row2[k] = LorrolorLanguage.Base_CurPeriodCredit;
+                    headerRow[k] = LorrolorLanguage.Base_CurPeriodCredit;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Cur_Period_Credit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_AccYearDebitBalance)
                 {
-                    row2[k] = LorrolorLanguage.Acc_Year_Balance;
+                    headerRow[k] = LorrolorLanguage.Acc_Year_Balance;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Year_Debit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_AccYearCreditBalance)
                 {
-                    row2[k] = LorrolorLanguage.Base_AccYearCredit;
+                    headerRow[k] = LorrolorLanguage.Base_AccYearCredit;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Year_Credit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_AccDebitBalance)
                 {
-                    row2[k] = LorrolorLanguage.Base_AccBalance;
+                    headerRow[k] = LorrolorLanguage.Base_AccBalance;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Debit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.Base_AccCreditBalance)
                 {
-                    row2[k] = LorrolorLanguage.Base_AccCredit;
+                    headerRow[k] = LorrolorLanguage.Base_AccCredit;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Acc_Credit"))));
                 }
                 else if (column.ColumnName == LorrolorLanguage.IsectExpenseReimburseInfo_QmDir)
                 {
-                    row2[k] = LorrolorLanguage.Period_End_Balance;
+                    headerRow[k] = LorrolorLanguage.Period_End_Balance;
                     MergePoints.Add(new MergePoint(3, k + 1, 3, k + 1 + _ShowHeaderColumns.Count(u => u.ColumnName.StartsWith("Period_End"))));
                 }
             }
-            dtv.Rows.InsertAt(row2, 0);
+            dtv.Rows.InsertAt(headerRow, 0);
             MergePoints.Add(new MergePoint(2, 1, 2, 2));
             MergePoints.Add(new MergePoint(2, dtv.Columns.Count - 1, 2, dtv.Columns.Count));
             try

@@ -20,7 +20,7 @@ using System.Windows;
 namespace Lorrolor.Components.AccountBalance {
     public partial class AccountBalanceMainTreeGridViewModel : BizLogic {
 
-        private void ExportExcel() {
+        private void PrintTable() {
             try {
                 // 判断机器上是否安装打印机
                 PrinterSettings.StringCollection installedPrinters = PrinterSettings.InstalledPrinters;
@@ -334,7 +334,7 @@ namespace Lorrolor.Components.AccountBalance {
                 List<PrintDataGrid> dataGrids = new List<PrintDataGrid>();
                 int.TryParse(AccountLevelSelectedItem.Value, out int level);
                 var writer = new PrintRowWriter {
-                    iscompose = iscompose, fz = this, level = level, columnIndex = columnIndex, datas = dataGrids, row = row, rowDefination = rowDefination,
+                    iscompose = iscompose, owner = this, level = level, columnIndex = columnIndex, datas = dataGrids, row = row, rowDefination = rowDefination,
                     isHaveQuantityColumn = isHaveQuantityColumn, isHaveOriColumn = isHaveOriColumn, isHaveYearBalanceColumn = isHaveYearBalanceColumn,
                     isHavePeriodBeginBalanceColumn = isHavePeriodBeginBalanceColumn, isHavePeriodEndBalanceColumn = isHavePeriodEndBalanceColumn,
                     isHaveAccPeriodDebiBalanceColumn = isHaveAccPeriodDebiBalanceColumn, isHaveAccYearDebiBalanceColumn = isHaveAccYearDebiBalanceColumn,

@@ -12,7 +12,7 @@ namespace Lorrolor.Components.AccountBalance
         private sealed partial class PrintRowWriter
         {
             public bool iscompose;
-            public AccountBalanceMainTreeGridViewModel fz;
+            public AccountBalanceMainTreeGridViewModel owner;
             public int level;
             public int columnIndex;
             public List<PrintDataGrid> datas;
@@ -26,7 +26,7 @@ namespace Lorrolor.Components.AccountBalance
             {
                 if (iscompose && p.Children.Count == 0)
                     return;
-                if (fz.ParentIdLists.Contains(p.Accountelement_Code))
+                if (owner.ParentIdLists.Contains(p.Accountelement_Code))
                     return;
                 if (p.Level_No > level)
                     return;
@@ -79,7 +79,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Year_Begin_Quantity),
+                            Content = owner.GetNumberZeroString(p.Year_Begin_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -116,7 +116,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Period_Begin_Quantity),
+                            Content = owner.GetNumberZeroString(p.Period_Begin_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -146,7 +146,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Cur_Period_Debit_Quantity),
+                            Content = owner.GetNumberZeroString(p.Cur_Period_Debit_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -176,7 +176,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Cur_Period_Credit_Quantity),
+                            Content = owner.GetNumberZeroString(p.Cur_Period_Credit_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -206,7 +206,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Acc_Year_Debit_Quantity),
+                            Content = owner.GetNumberZeroString(p.Acc_Year_Debit_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -236,7 +236,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Acc_Year_Credit_Quantity),
+                            Content = owner.GetNumberZeroString(p.Acc_Year_Credit_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -266,7 +266,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Acc_Debit_Quantity),
+                            Content = owner.GetNumberZeroString(p.Acc_Debit_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -295,7 +295,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Acc_Credit_Quantity),
+                            Content = owner.GetNumberZeroString(p.Acc_Credit_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });
@@ -333,7 +333,7 @@ namespace Lorrolor.Components.AccountBalance
                         {
                             Row = row,
                             Column = columnIndex++,
-                            Content = fz.GetNumberZeroString(p.Period_End_Quantity),
+                            Content = owner.GetNumberZeroString(p.Period_End_Quantity),
                             BorderThickness = new PrintBorderThickness(1, 1, 1, 1),
                             Horizontal = THorizontalAlign.right
                         });

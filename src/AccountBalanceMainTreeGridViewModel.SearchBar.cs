@@ -103,7 +103,7 @@ namespace Lorrolor.Components.AccountBalance
         private void SetColumnVisibility()
         {
             #region 设置列展示
-            var colorNumber = 0;
+            var columnNumber = 0;
             for (var c = 3; c <= 28; c++)
             {
                 treelist.Columns[c].Visibility = Visibility.Collapsed;
@@ -131,8 +131,8 @@ namespace Lorrolor.Components.AccountBalance
                 {
                     foreach (var value in item.Value.Split('|'))
                     {
-                        Int32.TryParse(value, out colorNumber);
-                        treelist.Columns[colorNumber].Visibility = Visibility.Visible;
+                        Int32.TryParse(value, out columnNumber);
+                        treelist.Columns[columnNumber].Visibility = Visibility.Visible;
                     }
                 }
             }
@@ -143,8 +143,8 @@ namespace Lorrolor.Components.AccountBalance
                 var result = DisplayItemsSource.FirstOrDefault(n => n.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_EndingBalanceColumn));
                 foreach (var item in result.Value.Split('|'))
                 {
-                    Int32.TryParse(item, out colorNumber);
-                    treelist.Columns[colorNumber].Visibility = Visibility.Collapsed;
+                    Int32.TryParse(item, out columnNumber);
+                    treelist.Columns[columnNumber].Visibility = Visibility.Collapsed;
                 }
             }
 
@@ -154,8 +154,8 @@ namespace Lorrolor.Components.AccountBalance
                 var result = DisplayItemsSource.FirstOrDefault(n => n.Data.ToString().Equals(Resource.AccountBalanceFaTreeGridColumn_OpenAmountColumn));
                 foreach (var item in result.Value.Split('|'))
                 {
-                    Int32.TryParse(item, out colorNumber);
-                    treelist.Columns[colorNumber].Visibility = Visibility.Collapsed;
+                    Int32.TryParse(item, out columnNumber);
+                    treelist.Columns[columnNumber].Visibility = Visibility.Collapsed;
                 }
             }
 
@@ -356,10 +356,10 @@ namespace Lorrolor.Components.AccountBalance
                 }
             }
 
-            int.TryParse(AccountLevelSelectedItem.Value, out var helpcExpandLevel);
-            if (helpcExpandLevel > 0)
+            int.TryParse(AccountLevelSelectedItem.Value, out var expandLevel);
+            if (expandLevel > 0)
             {
-                treeGridViewModelCompose.ExpandAllByLevel(helpcExpandLevel - 1);
+                treeGridViewModelCompose.ExpandAllByLevel(expandLevel - 1);
             }
             else
             {
@@ -408,20 +408,20 @@ namespace Lorrolor.Components.AccountBalance
             {
                 if (accountBalanceDictionary.TryGetValue("AccountCondition", out var accountCondition) && accountCondition.ToString().Equals(Resource.AccountBalanceFaAccountLevelSecondLevelValue))
                 {
-                    if (accountBalanceDictionary.TryGetValue("BeginTime", out var endTimeTemp))
+                    if (accountBalanceDictionary.TryGetValue("BeginTime", out var beginTimeValue))
                     {
-                        DateTime endTime = DateTime.ParseExact(endTimeTemp.ToString(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-                        var item = _accountBalanceQueryConditionViewModel.AccountRangeBeginYearList.FirstOrDefault(x => Int32.Parse(x.Value) == endTime.Year);
+                        DateTime beginTime = DateTime.ParseExact(beginTimeValue.ToString(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                        var item = _accountBalanceQueryConditionViewModel.AccountRangeBeginYearList.FirstOrDefault(x => Int32.Parse(x.Value) == beginTime.Year);
                         if (item != null)
                             _accountBalanceQueryConditionViewModel.AccountRangeBeginYear = item;
-                        item = _accountBalanceQueryConditionViewModel.AccountRangeBeginMonthList.FirstOrDefault(x => Int32.Parse(x.Value) == endTime.Month);
+                        item = _accountBalanceQueryConditionViewModel.AccountRangeBeginMonthList.FirstOrDefault(x => Int32.Parse(x.Value) == beginTime.Month);
                         if (item != null)
                             _accountBalanceQueryConditionViewModel.AccountRangeBeginMonth = item;
                     }
 
-                    if (accountBalanceDictionary.TryGetValue("EndTime", out var endTimeTemp1))
+                    if (accountBalanceDictionary.TryGetValue("EndTime", out var endTimeValue))
                     {
-                        DateTime endTime = DateTime.ParseExact(endTimeTemp1.ToString(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                        DateTime endTime = DateTime.ParseExact(endTimeValue.ToString(), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         var item = _accountBalanceQueryConditionViewModel.AccountRangeEndYearList.FirstOrDefault(x => Int32.Parse(x.Value) == endTime.Year);
                         if (item != null)
                             _accountBalanceQueryConditionViewModel.AccountRangeEndYear = item;
@@ -485,7 +485,7 @@ namespace Lorrolor.Components.AccountBalance
         {
             if (OriginalTreeGridItems == null || OriginalTreeGridItems.Count == 0) return;
 
-            System.Threading.Tasks.Task.Factory.StartNew(ExportExcel);
+            System.Threading.Tasks.Task.Factory.StartNew(PrintTable);
         }
 
         #endregion

@@ -618,13 +618,13 @@ namespace Lorrolor.Components.AccountBalance
                 diction.Add(Lorrolor.CommonKeyWords.FA_QUERY_CONDITION_ISCOMPOSE, isLeaf);
 
                 IDialog tempIDialog = Resolver.Default.Resolve<IDialogManager>().CreateOrOpenDialog(string.Format(Lorrolor.CommonKeyWords.DIALOG_KEY, this.GetType().FullName));
-                AccountBalanceDetailViewModel test = null;
+                AccountBalanceDetailViewModel detailViewModel = null;
                 if (isCompose && model.Children.Count != 0)
                 {
-                    var accountCodes = model.Children.Where(x => x.Children.Count == 0).Select(x => x.Book_Id)
+                    var bookIds = model.Children.Where(x => x.Children.Count == 0).Select(x => x.Book_Id)
                         .ToArray();
 
-                    test = new AccountBalanceDetailViewModel(diction, this.composeInfo, this.accountBooks, accountCodes);
+                    detailViewModel = new AccountBalanceDetailViewModel(diction, this.composeInfo, this.accountBooks, bookIds);
                 }
                 else
                 {
@@ -637,9 +637,9 @@ namespace Lorrolor.Components.AccountBalance
                     {
                         diction.Add(Lorrolor.CommonKeyWords.FA_SEARCCODITON_PORTFOLIO, AccountId.ToString());
                     }
-                    test = new AccountBalanceDetailViewModel(diction);
+                    detailViewModel = new AccountBalanceDetailViewModel(diction);
                 }
-                tempIDialog.DataContext = test;
+                tempIDialog.DataContext = detailViewModel;
                 tempIDialog.WindowState = Lorrolor.Core.WindowState.Maximized;
                 tempIDialog.MinWidth = 1200;
                 tempIDialog.MinHeight = 750;

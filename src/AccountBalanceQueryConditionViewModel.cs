@@ -663,15 +663,15 @@ namespace Lorrolor.Components.AccountBalance
                         month = "0" + month;
                     }
 
-                    DateTime inputData = DateTime.ParseExact(year + month + "01", "yyyyMMdd", CultureInfo.InvariantCulture);
+                    DateTime inputDate = DateTime.ParseExact(year + month + "01", "yyyyMMdd", CultureInfo.InvariantCulture);
 
-                    if (inputData < MinValue)
+                    if (inputDate < MinValue)
                     {
                         dicDates.Add("start_date", MinValue.ToString("yyyyMMdd"));
                     }
                     else
                     {
-                        dicDates.Add("start_date", inputData.ToString("yyyyMMdd"));
+                        dicDates.Add("start_date", inputDate.ToString("yyyyMMdd"));
                     }
 
                     dicDates.Add("end_date", SingleDate.ToString("yyyyMMdd"));
@@ -813,18 +813,18 @@ namespace Lorrolor.Components.AccountBalance
 
                     if (result != null && result.IsSuccess && result.Rows.Count > 0)
                     {
-                        var cStr = this.AccountSubject.Split(',');
+                        var codes = this.AccountSubject.Split(',');
 
-                        if (cStr != null && cStr.Length > 0)
+                        if (codes != null && codes.Length > 0)
                         {
-                            foreach (var code in cStr)
+                            foreach (var code in codes)
                             {
                                 if (!string.IsNullOrEmpty(code))
                                 {
-                                    var jibies = ReportHelper.ToList(result.Rows).FindAll(p => p.accountelement_code.StartsWith(code) && p.isleaf == 1);
-                                    if (jibies != null)
+                                    var leafSubjects = ReportHelper.ToList(result.Rows).FindAll(p => p.accountelement_code.StartsWith(code) && p.isleaf == 1);
+                                    if (leafSubjects != null)
                                     {
-                                        foreach (var j in jibies)
+                                        foreach (var j in leafSubjects)
                                         {
                                             _sbAccountCode.Append("'").Append(j.accountelement_code).Append("'").Append(",");
                                         }

@@ -207,19 +207,19 @@ namespace Lorrolor.Components.AccountBalance
         {
             var ret = _accountSubjectViewModelList.AsParallel().AsOrdered().ToList();
             var findList = ret.FindAll(p => p.IsChecked == true);
-            var strSelDataRow = string.Empty;
+            var selectedCodes = string.Empty;
             if (findList != null)
                 foreach (var item in findList)
                 {
-                    strSelDataRow += item.AccountCode + TuplesHelper.SplitChars[160];
+                    selectedCodes += item.AccountCode + TuplesHelper.SplitChars[160];
                 }
 
-            if (!string.IsNullOrEmpty(strSelDataRow))
+            if (!string.IsNullOrEmpty(selectedCodes))
             {
-                strSelDataRow = strSelDataRow.Substring(0, strSelDataRow.Length - 1);
+                selectedCodes = selectedCodes.Substring(0, selectedCodes.Length - 1);
             }
             if (_Applied != null)
-                _Applied(strSelDataRow, EventArgs.Empty);
+                _Applied(selectedCodes, EventArgs.Empty);
         }
 
         private void OnCancel()
