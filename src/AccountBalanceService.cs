@@ -13,44 +13,6 @@ namespace Lorrolor.Components.AccountBalance
 {
     public class AccountBalanceService : ServiceProxy
     {
-        private decimal tmp1;
-        private decimal tmp2;
-        private decimal tmp3;
-        private decimal tmp4;
-        private decimal tmp5;
-        private decimal tmp6;
-        private decimal tmp7;
-        private decimal tmp8;
-        private decimal tmp9;
-        private int tmp10;
-        private decimal tmp11;
-        private decimal tmp12;
-        private decimal tmp13;
-        private decimal tmp14;
-        private decimal tmp15;
-        private decimal tmp16;
-        private decimal tmp17;
-        private decimal tmp18;
-        private decimal tmp19;
-        private decimal tmp20;
-        private decimal tmp21;
-        private decimal tmp22;
-        private decimal tmp23;
-        private decimal tmp24;
-        private decimal tmp25;
-        private decimal tmp26;
-        private decimal tmp27;
-        private decimal tmp28;
-        private decimal tmp29;
-        private decimal tmp30;
-        private decimal tmp31;
-        private decimal tmp32;
-        private decimal tmp33;
-        private decimal tmp34;
-        private decimal tmp35;
-        private decimal tmp36;
-        private decimal tmp37;
-
         #region 基础服务
         [ServiceOption(SID = "alnonex.fa6.report.platform", ApiName = "buildReportFile")]
         public QueryResult<ReportViewData> BuildReportFile<T>(T queryParam)
@@ -170,8 +132,8 @@ namespace Lorrolor.Components.AccountBalance
         /// 查询账簿核算体系
         /// </summary>
         /// <param name="book_id"></param>
-        /// <param name="strs"></param>
-        public List<AccountSubjectViewModel> Get_ElementMessageByXml(long book_id, String[] strs)
+        /// <param name="checkedCodes"></param>
+        public List<AccountSubjectViewModel> Get_ElementMessageByXml(long book_id, String[] checkedCodes)
         {
             object queryParam = new { book_id = book_id };
 
@@ -183,7 +145,7 @@ namespace Lorrolor.Components.AccountBalance
 
             ExecuteResult result = Execute<object, ExecuteResult>(queryParam, option);            
 
-            return GetAccountSubjectViewModels(result, strs);
+            return GetAccountSubjectViewModels(result, checkedCodes);
         }
 
         /// <summary>
@@ -191,8 +153,8 @@ namespace Lorrolor.Components.AccountBalance
         /// </summary>
         /// <param name="composeCode"></param>
         /// <param name="book_ids"></param>
-        /// <param name="strs"></param>
-        public List<AccountSubjectViewModel> Get_ElementMessageByXmlForCompose(String composeCode, String[] book_ids, String[] strs)
+        /// <param name="checkedCodes"></param>
+        public List<AccountSubjectViewModel> Get_ElementMessageByXmlForCompose(String composeCode, String[] book_ids, String[] checkedCodes)
         {
 
             var accountsubjectResult = GetAccountbookPlancodes(composeCode, book_ids);
@@ -217,10 +179,10 @@ namespace Lorrolor.Components.AccountBalance
            
             ExecuteResult result = Execute<object, ExecuteResult>(queryParam, option);  
 
-            return GetAccountSubjectViewModels(result, strs);
+            return GetAccountSubjectViewModels(result, checkedCodes);
         }
 
-        private List<AccountSubjectViewModel> GetAccountSubjectViewModels(ExecuteResult result, String[] strs)
+        private List<AccountSubjectViewModel> GetAccountSubjectViewModels(ExecuteResult result, String[] checkedCodes)
         {
             List<AccountSubjectViewModel> viewModelList = new List<AccountSubjectViewModel>();
 
@@ -259,7 +221,7 @@ namespace Lorrolor.Components.AccountBalance
                     if (child.Attributes[3].Value == "1")
                     {
 
-                        viewModel1 = GetModel(child.Attributes, strs);
+                        viewModel1 = GetModel(child.Attributes, checkedCodes);
 
                         if (child.Attributes[0].Value.StartsWith("1"))
                         {
@@ -292,42 +254,42 @@ namespace Lorrolor.Components.AccountBalance
                     }
                     else if (child.Attributes[3].Value == "2")
                     {
-                        viewModel2 = GetModel(child.Attributes, strs);
+                        viewModel2 = GetModel(child.Attributes, checkedCodes);
                         viewModel1.Children.Add(viewModel2);
                         viewModel2.Parent = viewModel1;
                         viewModelList.Add(viewModel2);
                     }
                     else if (child.Attributes[3].Value == "3")
                     {
-                        viewModel3 = GetModel(child.Attributes, strs);
+                        viewModel3 = GetModel(child.Attributes, checkedCodes);
                         viewModel2.Children.Add(viewModel3);
                         viewModel3.Parent = viewModel2;
                         viewModelList.Add(viewModel3);
                     }
                     else if (child.Attributes[3].Value == "4")
                     {
-                        viewModel4 = GetModel(child.Attributes, strs);
+                        viewModel4 = GetModel(child.Attributes, checkedCodes);
                         viewModel3.Children.Add(viewModel4);
                         viewModel4.Parent = viewModel3;
                         viewModelList.Add(viewModel4);
                     }
                     else if (child.Attributes[3].Value == "5")
                     {
-                        viewModel5 = GetModel(child.Attributes, strs);
+                        viewModel5 = GetModel(child.Attributes, checkedCodes);
                         viewModel4.Children.Add(viewModel5);
                         viewModel5.Parent = viewModel4;
                         viewModelList.Add(viewModel5);
                     }
                     else if (child.Attributes[3].Value == "6")
                     {
-                        viewModel6 = GetModel(child.Attributes, strs);
+                        viewModel6 = GetModel(child.Attributes, checkedCodes);
                         viewModel5.Children.Add(viewModel6);
                         viewModel6.Parent = viewModel5;
                         viewModelList.Add(viewModel6);
                     }
                     else
                     {
-                        viewModelList.Add(GetModel(child.Attributes, strs));
+                        viewModelList.Add(GetModel(child.Attributes, checkedCodes));
                     }
                 }
             }
@@ -339,11 +301,11 @@ namespace Lorrolor.Components.AccountBalance
         /// 根据XmlAttributeCollection对象获取科目视图对象，如果科目编码存在我们需要选中科目
         /// </summary>
         /// <param name="attributes"></param>
-        /// <param name="strs"></param>
+        /// <param name="checkedCodes"></param>
         /// <returns></returns>
-        private AccountSubjectViewModel GetModel(XmlAttributeCollection attributes, String[] strs)
+        private AccountSubjectViewModel GetModel(XmlAttributeCollection attributes, String[] checkedCodes)
         {
-            if (strs != null && strs.Contains(attributes[0].Value))
+            if (checkedCodes != null && checkedCodes.Contains(attributes[0].Value))
             {
                 return new AccountSubjectViewModel(attributes[0].Value, String.Format("{0}  {1}", attributes[0].Value, attributes[1].Value), true, attributes[2].Value);
             }
@@ -439,6 +401,7 @@ namespace Lorrolor.Components.AccountBalance
         {
             XmlAttributeCollection attributes = ele.Attributes;
             AccountBalanceDetailDataGridViewModel model = new AccountBalanceDetailDataGridViewModel();
+            decimal tmp1, tmp2, tmp3, tmp4, tmp5, tmp6, tmp7, tmp8, tmp9;
             model.Rec_Id = attributes[0].Value;
             model.Fiscal_Year = attributes[1].Value;
             model.Fiscal_Month = attributes[2].Value;
@@ -799,6 +762,9 @@ namespace Lorrolor.Components.AccountBalance
         {
             XmlAttributeCollection attributes = ele.Attributes;
             AccountBalanceTreeGridViewModel model = new AccountBalanceTreeGridViewModel();
+            int tmp10;
+            decimal tmp11, tmp12, tmp13, tmp14, tmp15, tmp16, tmp17, tmp18, tmp19, tmp20, tmp21, tmp22, tmp23, tmp24,
+                tmp25, tmp26, tmp27, tmp28, tmp29, tmp30, tmp31, tmp32, tmp33, tmp34, tmp35, tmp36, tmp37;
             model.Accountelement_Code = attributes[1].Value;
 
             model.Accountelement_Name = attributes[2].Value;
