@@ -4,7 +4,6 @@ using Lorrolor.Export;
 using Lorrolor.Logging;
 using Lorrolor.Models;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
