@@ -137,7 +137,7 @@ namespace Lorrolor.Components.AccountBalance
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			private static bool IsLeaf(AccountBalanceTreeGridViewModel u)
 			{
-				return u.Children.Count() == 0;
+				return u.Children.Count == 0;
 			}
 		}
 
